@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses the base one-time purchase behaviour stored per save slot.
+/// </summary>
+public class BoostBuffDrop : PremiumItem {
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Spinning axe that adds an ice debuff after the normal hit effects.
+/// </summary>
+public class IceAxe : SpinningProjectile {
+	public GameObject iceEffectPrefab;
+	public float iceEffectDuration;
+
+	public override void OnDamage(Character char1) {
+		base.OnDamage (char1);
+		char1.AddIceDebuff(iceEffectPrefab, iceEffectDuration);
+	}
+
+	public override void Main() {
+	}
+}
