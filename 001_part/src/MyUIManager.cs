@@ -1,15 +1,15 @@
 using UnityEngine;
 
+public enum DeviceType {
+	SMART_PHONE,
+	GALAXY_TAB
+};
+
 /// <summary>
 /// Owns every menu scene and switches between them; scenes other than in-game and loading are
 /// destroyed when play starts and rebuilt on demand.
 /// </summary>
 public class MyUIManager : MonoBehaviour, _UIManager {
-	
-	public enum DeviceType {
-		SMART_PHONE,
-		GALAXY_TAB
-	};
 	
 	public enum OSType {
 		IPHONE,

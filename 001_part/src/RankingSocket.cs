@@ -267,10 +267,9 @@ public class RankingSocket : GameSocket
         RankingProtocol.WriteInt(bw, 0);
         
         
-        SendPacket(RankingProtocol.Command.FRS_CS_RANK_FACEBOOK, stream.ToArray());
-        // The mode is set after the send here, while the friend-list update sets it before
-        // sending. A reply that arrives first could be overwritten by this assignment.
+        // The mode is set before sending, so a reply that arrives first is not overwritten.
         _mode = Mode.REQ_RANK_FACEBOOK;
+        SendPacket(RankingProtocol.Command.FRS_CS_RANK_FACEBOOK, stream.ToArray());
         Debug.Log(string.Format("Send_FRS_CS_RANK_FACEBOOK fbID={0}, score={1}", RankingData._instance.fbMeID, score));
     }
 
@@ -283,8 +282,8 @@ public class RankingSocket : GameSocket
         BinaryWriter bw = new BinaryWriter(stream);
         RankingProtocol.WriteLong(bw, RankingData._instance.fbMeID);
 
-		SendPacket(RankingProtocol.Command.FRS_CS_FRIEND_LIST, stream.ToArray());
         _mode = Mode.REQ_FRIEND_LIST;
+		SendPacket(RankingProtocol.Command.FRS_CS_FRIEND_LIST, stream.ToArray());
         Debug.Log(string.Format("Send_FRS_CS_FRIEND_LIST fbID={0}", RankingData._instance.fbMeID));
     }
 

@@ -11,15 +11,15 @@ public class Guide : ToolTip
 
 	public Guide(TextBox textBox1)
 	{
-		// One flag per item type 0 to 5, so each item is explained only the first time it is
+		// One flag per item type 0 to 6, so each item is explained only the first time it is
 		// picked up.
-		itemGuideExplained = new bool[6];
+		itemGuideExplained = new bool[7];
         textList = new string[16];
 		// Init runs before InitTexts; the text table is filled before any box can open.
 		Init(textBox1);
         InitTexts();
 
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < 7; i++)
 			itemGuideExplained[i] = false;
 	}
 
@@ -152,9 +152,8 @@ public class Guide : ToolTip
 	{
 		int type = item.GetItemType();
 
-		// Type 0 has no explanation, yet its flag is still set. The type 6 branch can never be
-		// reached, because the range check stops at 5.
-		if (type >= 0 && type < 6 && !itemGuideExplained[type])
+		// Type 0 has no explanation, yet its flag is still set.
+		if (type >= 0 && type < 7 && !itemGuideExplained[type])
 		{
             if (type == 1) StartTextBox(6);
             else if (type == 2) StartTextBox(7);

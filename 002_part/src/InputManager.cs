@@ -111,14 +111,20 @@ public class InputManager : MonoBehaviour
 	{
 		// Special keys are still polled while touch input is blocked, so the exit key works during
 		// dialogs.
-		if (inputActive)
-			UpdateTouchInput();
+		if (inputActive) {
+			if (Input.touchCount > 0)
+				UpdateTouchInput();
+			else
+				UpdateMouseInput();
+		}
 
 		UpdateSpecialKeyInput();
 	}
 
 	public virtual void UpdateSpecialKeyInput()
 	{
+		if (Input.GetKeyDown(KeyCode.Escape))
+			ShowExitMenu();
 	}
 
 	public virtual void ShowExitMenu()

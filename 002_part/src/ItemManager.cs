@@ -33,10 +33,10 @@ public class ItemManager : MonoBehaviour {
 				return;
 			}else{
 				// Rescales the rolls left over after the key check back to about 0..1, so the buff
-				// and coin bands below keep their widths. For example 0.65 becomes 0.35 * 1.4276,
+				// and coin bands below keep their widths. For example 0.65 becomes 0.35 * 1.4286,
 				// about 0.5.
 				rVal -= 0.3f;
-				rVal *= 1.4275714f; // 1.0f/(1 - 0.3f)
+				rVal *= 1.4285714f; // 1.0f/(1 - 0.3f)
 			}
 		}
 		

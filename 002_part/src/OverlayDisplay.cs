@@ -122,6 +122,7 @@ public class OVS_MainMenu : OverlayState {
 	
 	public override void On_GUI() {
 		Graphics.DrawTexture(titleRect, _overlayDisplay.titleTexture, titleSrcRect, 0, 0, 0, 0);
+		GUI.Label(bestRecordRect, bestRecordText, _overlayDisplay.GetLabelGUIStyle(1));
 	}
 }
 

@@ -1,0 +1,64 @@
+using UnityEngine;
+
+// ------------------------------------
+// Save slots: buttons on the overlay's 3x2 slot grid (OVS_SaveSlot)
+// ------------------------------------
+public class SaveSlotGUI : GUIScene {
+	
+	protected Rect slot1stPos = new Rect(8.0f, 70.0f, 148.0f, 96.0f);
+	protected Rect slotNormal = new Rect(0.0f, 352.0f, 148.0f, 96.0f);
+	protected Rect slotDown = new Rect(148.0f, 352.0f, 148.0f, 96.0f);
+	protected _Sprite[] _slotButtons = new _Sprite[6];
+	
+	protected Rect backBtnPos = new Rect(8.0f, 280.0f, 80.0f, 32.0f);
+	protected Rect backBtnNormal = new Rect(0.0f, 288.0f, 80.0f, 32.0f);
+	protected Rect backBtnDown = new Rect(80.0f, 288.0f, 80.0f, 32.0f);
+	protected _Sprite _backButton;
+	
+	public override void Init()
+	{
+		// The overlay's steps in the 480x320 layout: 0.333 of the width across, 0.325 of the height
+		// down, and the second row starting at 0.017 of the width.
+		Rect rc = slot1stPos;
+		for (int i = 0; i < 6; ++i) {
+			_slotButtons[i] = AddButton(slotNormal, slotDown, rc, 9.0f);
+			if (i == 2) {
+				rc.x = 0.017f * 480.0f;
+				rc.y += 0.325f * 320.0f;
+			}
+			else
+				rc.x += 0.333f * 480.0f;
+		}
+		_backButton = AddButton(backBtnNormal, backBtnDown, backBtnPos, 9.0f);
+		
+		Show(false);
+	}
+	
+	public override void OnMouseUp(_Sprite sprite, Vector2 pos)
+	{
+		if( sprite==null )
+			return;
+		
+		if (sprite == _backButton) {
+			_myUIManager.PlayButtonSound();
+			_myUIManager.ChangeToMainMenuGUI();
+			return;
+		}
+		
+		int slot = System.Array.IndexOf(_slotButtons, sprite);
+		if (slot < 0)
+			return;
+		
+		bool newGame = _myUIManager.IsNewGame || _myUIManager.GameModeID == 1;
+		// Continuing from an empty slot does nothing.
+		if (!newGame && !SaveData.HasSave(slot))
+			return;
+		
+		_myUIManager.PlayButtonSound();
+		_myUIManager.SelectedSaveSlot = slot;
+		if (newGame)
+			_myUIManager.ChangeToSelectCharGUI();
+		else
+			_myUIManager.ChangeToLoadingGUI(false, 0);
+	}
+}

@@ -1,0 +1,116 @@
+// The host: builds the scene, runs frames and reads commands from standard input, one a line:
+// tap x y / hold x y frames / key name frames / frames n / send object method [arg] / screen / quit
+// (positions in screen pixels from the top left).
+using System;
+using System.Text;
+using UnityEngine;
+
+public static class Program {
+	
+	public static int Main(string[] args) {
+		SceneOptions o = new SceneOptions();
+		for (int i = 0; i < args.Length; i++) {
+			switch (args[i]) {
+			case "--prefs": o.prefsFile = args[++i]; break;
+			case "--ranking": o.rankingServer = args[++i]; break;
+			case "--facebook": o.facebookAccount = args[++i]; break;
+			case "--lite": o.lite = true; break;
+			case "--korea": o.korea = true; break;
+			case "--galaxy-tab": o.galaxyTab = true; break;
+			case "--size":
+				string[] wh = args[++i].Split('x');
+				o.width = int.Parse(wh[0]);
+				o.height = int.Parse(wh[1]);
+				break;
+			default:
+				Console.Error.WriteLine("usage: Example [--prefs FILE] [--ranking HOST:PORT] [--facebook FILE] [--lite] [--korea] [--galaxy-tab] [--size WxH]");
+				return 2;
+			}
+		}
+		GameScene.Build(o);
+		Host.Frames(2);
+		
+		string line;
+		while ((line = Console.ReadLine()) != null && !Host.events.Contains("Quit")) {
+			string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (w.Length == 0) continue;
+			try {
+				if (!Run(w)) break;
+			}
+			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException) {
+				Console.WriteLine("bad command: " + line);
+			}
+		}
+		return 0;
+	}
+	
+	static bool Run(string[] w) {
+		switch (w[0]) {
+		case "tap": Hold(float.Parse(w[1]), float.Parse(w[2]), 1); break;
+		case "hold": Hold(float.Parse(w[1]), float.Parse(w[2]), int.Parse(w[3])); break;
+		case "key":
+			KeyCode key = Enum.Parse<KeyCode>(w[1], true);
+			Host.SetKey(key, true);
+			Host.Frames(w.Length > 2 ? int.Parse(w[2]) : 1);
+			Host.SetKey(key, false);
+			Host.Frame();
+			break;
+		case "frames": Host.Frames(int.Parse(w[1])); break;
+		case "send":
+			Host.UnitySendMessage(w[1], w[2], w.Length > 3 ? string.Join(" ", w, 3, w.Length - 3) : string.Empty);
+			Host.Frame();
+			break;
+		case "screen": Console.Write(Screen()); break;
+		case "quit": return false;
+		default: Console.WriteLine("unknown command: " + w[0]); break;
+		}
+		return true;
+	}
+	
+	// A touch held for the given frames at a position measured from the top left, then released.
+	public static void Hold(float x, float y, int frames) {
+		float sy = UnityEngine.Screen.height - y;
+		Host.SetPointer(x, sy, TouchPhase.Began);
+		Host.Frame();
+		for (int i = 1; i < frames; i++) {
+			Host.SetPointer(x, sy, TouchPhase.Stationary);
+			Host.Frame();
+		}
+		Host.SetPointer(x, sy, TouchPhase.Ended);
+		Host.Frame();
+		Host.ClearPointer();
+	}
+	
+	//-----------------------------------------------------------------
+	// What the renderer would show this frame.
+	public static string Screen() {
+		MyUIManager ui = (MyUIManager)GameScene.scripts.GetComponent(typeof(MyUIManager));
+		OverlayDisplay overlay = GameManager.instance.overlayDisplay;
+		StringBuilder sb = new StringBuilder();
+		sb.AppendLine("scene: " + (ui.CurrentGUIScene == null ? "none" : ui.CurrentGUIScene.GetType().Name)
+			+ "  state: " + GameManager.instance.GetCurState() + "  stage: " + GameManager.instance.GetCurStage()
+			+ "  money: " + GameManager.instance.GetMoney() + "  HP: " + PlayerChar.instance.GetHP());
+		sb.Append("buttons:");
+		foreach (_Sprite s in ui._spriteUI.sprites)
+			if (s.isButton && !s.hidden) sb.Append(" (" + s.position.x + "," + s.position.y + "," + s.width + "," + s.height + ")");
+		sb.AppendLine();
+		sb.AppendLine("overlay: " + (overlay.gameObject.active ? overlay.GetCurState().GetType().Name : "off"));
+		foreach (string d in Host.drawn) sb.AppendLine("  " + d.Replace("\n", " | "));
+		sb.AppendLine("panel: " + UIPanelManager.instance.CurrentPanel);
+		foreach (GameObject obj in Host.objects) {
+			if (!IsActive(obj)) continue;
+			TextMesh text = (TextMesh)obj.GetComponent(typeof(TextMesh));
+			SpriteText spriteText = (SpriteText)obj.GetComponent(typeof(SpriteText));
+			if (text != null && !string.IsNullOrEmpty(text.text)) sb.AppendLine("text " + obj.name + ": " + text.text.Replace("\n", " | "));
+			if (spriteText != null && !string.IsNullOrEmpty(spriteText.Text) && obj.name != "LogGUIText")
+				sb.AppendLine("text " + obj.name + ": " + spriteText.Text.Replace("\n", " | "));
+		}
+		return sb.ToString();
+	}
+	
+	static bool IsActive(GameObject obj) {
+		for (Transform t = obj.transform; t != null; t = t.parent)
+			if (!t.gameObject.active) return false;
+		return true;
+	}
+}
