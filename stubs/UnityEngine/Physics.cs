@@ -72,7 +72,7 @@ public static class Physics {
 				if (a.rigidbody is null && b.rigidbody is null) continue;
 				a.Box(out var amin, out var amax);
 				b.Box(out var bmin, out var bmax);
-				if (amin.x > bmax.x || bmin.x > amax.x || amin.y > bmax.y || bmin.y > amax.y || amin.z > bmax.z || bmin.z > amax.z) continue;
+				if (amin.x >= bmax.x || bmin.x >= amax.x || amin.y >= bmax.y || bmin.y >= amax.y || amin.z >= bmax.z || bmin.z >= amax.z) continue;
 				var key = a.id < b.id ? (a.id, b.id) : (b.id, a.id);
 				now[key] = (a, b, a.isTrigger || b.isTrigger);
 			}
