@@ -23,9 +23,10 @@ public class ToolTip {
 		OpenTextBox();
 	}
 	
+	// Opens like a text box, so a subclass's pause applies to images too.
 	public virtual void StartImage(string filename) {
+		StartTextBox(string.Empty);
 		textBox.SetImage((Texture)Resources.Load(filename));
-		OpenTextBox();
 	}
 	
 	protected virtual void OpenTextBox() {
