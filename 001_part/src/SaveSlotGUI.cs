@@ -17,17 +17,21 @@ public class SaveSlotGUI : GUIScene {
 	
 	public override void Init()
 	{
-		// The overlay's steps in the 480x320 layout: 0.333 of the width across, 0.325 of the height
-		// down, and the second row starting at 0.017 of the width.
+		// The overlay stretches its grid across the screen, while the layout keeps 320 of height
+		// and centres: w is the screen's width in layout units. Steps: 0.333 of the width across,
+		// 0.325 of the height down, and the second row starting at 0.017 of the width.
+		float w = 320.0f * Screen.width / Screen.height;
 		Rect rc = slot1stPos;
+		rc.x = (rc.x / 480.0f - 0.5f) * w + 240.0f;
+		rc.width *= w / 480.0f;
 		for (int i = 0; i < 6; ++i) {
 			_slotButtons[i] = AddButton(slotNormal, slotDown, rc, 9.0f);
 			if (i == 2) {
-				rc.x = 0.017f * 480.0f;
+				rc.x = (0.017f - 0.5f) * w + 240.0f;
 				rc.y += 0.325f * 320.0f;
 			}
 			else
-				rc.x += 0.333f * 480.0f;
+				rc.x += 0.333f * w;
 		}
 		_backButton = AddButton(backBtnNormal, backBtnDown, backBtnPos, 9.0f);
 		

@@ -12,10 +12,14 @@ public class SelectCharGUI : GUIScene {
 	
 	public override void Init()
 	{
+		// As the overlay draws them: stretched across the screen (w is its width in layout units),
+		// squared to the smaller side, the second portrait 0.3583 of the width to the right.
+		float w = 320.0f * Screen.width / Screen.height;
 		Rect rc = char1stPos;
+		rc.x = (rc.x / 480.0f - 0.5f) * w + 240.0f;
+		rc.width = rc.height = Mathf.Min(rc.width * w / 480.0f, rc.height);
 		_charButtons[0] = AddButton(charNormal, charDown, rc, 9.0f);
-		// The second portrait sits 0.3583 of the width to the right.
-		rc.x += 0.3583f * 480.0f;
+		rc.x += 0.3583f * w;
 		_charButtons[1] = AddButton(charNormal, charDown, rc, 9.0f);
 		
 		Show(false);
