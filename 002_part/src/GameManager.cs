@@ -159,6 +159,7 @@ public class GameManager : MonoBehaviour {
 		
 		Pause(false);
 		inputManager.ActivateInput(true);
+		inputManager.ActiveInventoryButton(true);
 		if (Option.bgmON) bgmManager.PlayNext();
 		PlayerChar.instance.OnGameStart();
 		StartStage();
