@@ -113,6 +113,19 @@ public class PlayTests : GameTest {
 		Assert.Equal("criticalHit", Host.sounds.Last());
 	}
 	
+	// Each armour level takes 10% off, the armour buff 30% more.
+	[Fact]
+	public void DamageIsCutByArmourAndTheArmourBuff() {
+		StartGame();
+		pc.TakeArmorSuit(Shop.instance.GetShopItemPrefabOf(10, 2));
+		pc.Damage(50f);
+		Assert.Equal(60f, pc.GetHP(), 3);
+		pc.AddBuff(1, 10f);
+		pc.Damage(50f);
+		Assert.Equal(35f, pc.GetHP(), 3);
+		Assert.Equal(146f * 0.35f, Field<_Sprite>(hud, "_hpBar").width, 3);
+	}
+	
 	[Fact]
 	public void InventoryPausesAndDragSetsASlotAndTheButtonResumes() {
 		StartGame();
