@@ -34,6 +34,8 @@ public class RankingData : MonoBehaviour {
 	
 	protected RankingSocket _socket;
 	protected RankingSocket.Mode _lastMode;
+	// Set from Begin until Facebook answers; End clears it, so answers after a cancel are dropped.
+	protected bool _signingIn;
 	
 	void Awake()
 	{
@@ -73,6 +75,7 @@ public class RankingData : MonoBehaviour {
 		End();
 		UIPanelManager.instance.BringIn("LoadingPanel");
 		SetText(_messageText, "Loading...");
+		_signingIn = true;
 		
 		// Either way the answers come back through iOSMessageHandler.
 		if (!Facebook_IOS.IsLoggedIn)
@@ -83,6 +86,8 @@ public class RankingData : MonoBehaviour {
 	
 	public void OnFacebookSuccess()
 	{
+		if (!_signingIn)
+			return;
 		End();
 		_lastMode = RankingSocket.Mode.CONNECTING;
 		_socket = new RankingSocket(serverAddress);
@@ -98,6 +103,7 @@ public class RankingData : MonoBehaviour {
 	
 	public void End()
 	{
+		_signingIn = false;
 		if (_socket != null) {
 			_socket.Close();
 			_socket = null;
