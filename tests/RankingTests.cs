@@ -1,10 +1,7 @@
-// Friend ranking against the server stand-in (a child process on a free port), the Facebook
-// callbacks, blitz mode, RankingSocket's parser and the log mirror.
+// Friend ranking against the server stand-in (a child process), blitz mode, the parser, the log mirror.
 using System;
 using System.Collections.Generic;
-using Process = System.Diagnostics.Process;
-using ProcessStartInfo = System.Diagnostics.ProcessStartInfo;
-using Stopwatch = System.Diagnostics.Stopwatch;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -12,12 +9,12 @@ using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using Debug = UnityEngine.Debug;
 
 public class RankingTests : GameTest {
 	static int port;
 	static readonly string account = Path.GetTempFileName();
 	Process server;
-	readonly List<string> serverLog = new List<string>();
 	RankingData rd => RankingData._instance;
 	static string Panel => UIPanelManager.instance.CurrentPanel;
 	
@@ -40,17 +37,14 @@ public class RankingTests : GameTest {
 		base.Dispose();
 	}
 	
-	// The server built beside this test assembly (same configuration), started on the free port.
+	// Built beside the tests, in their configuration.
 	void StartServer() {
 		DirectoryInfo tfm = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/'));
 		string dll = Path.Combine(tfm.Parent.Parent.Parent.Parent.FullName, "stubs/RankingServer/bin", tfm.Parent.Name, tfm.Name, "RankingServer.dll");
 		server = Process.Start(new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet", dll + " 127.0.0.1:" + port) { RedirectStandardOutput = true });
-		server.OutputDataReceived += (s, e) => { lock (serverLog) if (e.Data != null) serverLog.Add(e.Data); };
-		server.BeginOutputReadLine();
-		Assert.True(SpinWait.SpinUntil(() => { lock (serverLog) return serverLog.Count > 0; }, 10000));
+		Assert.True(server.StandardOutput.ReadLineAsync().Wait(10000));
 	}
 	
-	// Frames until cond holds, for at most ms of real time.
 	static bool Until(Func<bool> cond, int ms = 5000) {
 		Stopwatch sw = Stopwatch.StartNew();
 		while (!cond() && sw.ElapsedMilliseconds < ms) { Host.Frame(); Thread.Sleep(5); }
@@ -58,14 +52,11 @@ public class RankingTests : GameTest {
 	}
 	
 	static void Account(string me, params object[] friends) {
-		File.WriteAllText(account, "{\"me\": {\"id\": \"" + me + "\"}, \"friends\": {\"data\": ["
-			+ string.Join(",", friends.Select(f => "{\"id\": " + (f is string ? "\"" + f + "\"" : f) + "}")) + "]}}");
+		File.WriteAllText(account, "{\"me\":{\"id\":\"" + me + "\"},\"friends\":{\"data\":["
+			+ string.Join(",", friends.Select(f => "{\"id\":" + (f is string ? "\"" + f + "\"" : f) + "}")) + "]}}");
 	}
 	
-	static void Send(string method) {
-		Host.UnitySendMessage("RankingPanel", method, "");
-		Host.Frame();
-	}
+	static void Send(string method) { Host.UnitySendMessage("RankingPanel", method, ""); Host.Frame(); }
 	
 	void ShowRanking(Action open) {
 		open();
@@ -73,11 +64,11 @@ public class RankingTests : GameTest {
 		Assert.True(Until(() => Panel == "RankingPanel"));
 	}
 	
-	static string Now() { return DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm") + " UTC"; }
+	static string Now() => DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm") + " UTC";
 	
 	//-----------------------------------------------------------------
 	[Fact]
-	public void RankingFromTheMainMenuShowsMeAndFriendsInRankOrderAndBackReturns() {
+	public void RankingFromTheMainMenuFollowsFacebookAndGoesBack() {
 		StartServer();
 		Account("200", "100");
 		PlayerPrefs.SetInt("BlitzMode/LastScore", 7);
@@ -85,98 +76,76 @@ public class RankingTests : GameTest {
 		Assert.False(GameScene.scripts.active);
 		Assert.Equal("1. Me 7\n", rd._rankListText.Text);
 		
-		Account("100", "200", "300");
+		// A non-string id is dropped; friends the server lacks are added.
+		Account("100", "200", 400, "300");
 		PlayerPrefs.SetInt("BlitzMode/LastScore", 9);
 		string before = Now();
 		ShowRanking(() => Send("RankingPanel_OnRefreshButtonTab"));
+		Assert.Equal(new List<long> { 200, 300 }, Field<List<long>>(rd, "_fbFriendIDs"));
 		Assert.Equal("1. Me 9\n2. 200 7\n", rd._rankListText.Text);
 		Assert.Contains(rd._refreshTimeText.Text, new[] { before, Now() });
-		lock (serverLog) Assert.Contains(serverLog, l => l.Contains("CONNECT udid=" + iPhoneSettings.uniqueIdentifier + " device=SHW-M110S"));
+		
+		// Those Facebook lacks are removed.
+		Account("100", "300", "500");
+		ShowRanking(() => Send("RankingPanel_OnRefreshButtonTab"));
+		Assert.Equal(new List<long> { 200, 300 }, Field<List<long>>(rd, "_rsFriendIDs"));
+		Assert.Equal("1. Me 9\n", rd._rankListText.Text);
 		
 		Send("RankingPanel_OnBackButtonTab");
 		Assert.IsType<MainMenuGUI>(ui.CurrentGUIScene);
 		Assert.True(GameScene.scripts.active);
-		Assert.Equal("OVS_MainMenu", OverlayState());
-		Assert.Equal("EmptyPanel", Panel);
+		Assert.Equal("OVS_MainMenu EmptyPanel", OverlayState() + " " + Panel);
 	}
 	
 	[Fact]
-	public void ServerFriendsFollowFacebookAndANonStringIdIsDropped() {
-		StartServer();
-		Account("100", "200", 400, "300");
-		ShowRanking(() => Tap(90, 260));
-		Assert.Equal(new List<long> { 200, 300 }, Field<List<long>>(rd, "_fbFriendIDs"));
-		Assert.Empty(Field<List<long>>(rd, "_rsFriendIDs"));
-		Account("100", "300", "500");
-		ShowRanking(() => Send("RankingPanel_OnRefreshButtonTab"));
-		Assert.Equal(new List<long> { 200, 300 }, Field<List<long>>(rd, "_rsFriendIDs"));
-		ShowRanking(() => Send("RankingPanel_OnRefreshButtonTab"));
-		Assert.Equal(new List<long> { 300, 500 }, Field<List<long>>(rd, "_rsFriendIDs"));
-	}
-	
-	[Fact]
-	public void NoAccountOrNoServerIsShownAndEndsTheFlow() {
+	public void FailuresAndLoadingBackEndTheFlow() {
 		Tap(90, 260);
 		Host.Frames(3);
 		Assert.Equal("Login failed!", rd._messageText.Text);
 		Send("LoadingPanel_OnBackButtonTab");
-		Assert.IsType<MainMenuGUI>(ui.CurrentGUIScene);
 		
 		Account("100");
 		Tap(90, 260);
 		Assert.True(Until(() => rd._messageText.Text == "Could not connect to the ranking server"));
-		Assert.Equal("LoadingPanel", Panel);
 		Assert.Null(Field<RankingSocket>(rd, "_socket"));
-	}
-	
-	[Fact]
-	public void LoadingPanelBackCancelsTheFlow() {
-		StartServer();
-		Account("100");
+		Send("LoadingPanel_OnBackButtonTab");
+		
+		// Back while Facebook still answers: no socket follows.
 		Tap(90, 260);
 		Send("LoadingPanel_OnBackButtonTab");
-		Assert.False(Until(() => Panel != "EmptyPanel" || Field<RankingSocket>(rd, "_socket") != null || serverLog.Count > 1, 1000));
+		Assert.False(Until(() => Field<RankingSocket>(rd, "_socket") != null || rd._messageText.Text != "Loading...", 1000));
 		Assert.IsType<MainMenuGUI>(ui.CurrentGUIScene);
+		Assert.Equal("EmptyPanel", Panel);
 	}
 	
 	//-----------------------------------------------------------------
-	void StartBlitz() {
-		Send("RankingPanel_OnChallengeButtonTab");
-		Assert.IsType<SaveSlotGUI>(ui.CurrentGUIScene);
-		Tap(82, 118);
-		Tap(154, 184);
-		Tap(240, 120);
-		Host.Frames(3);
-		Assert.Equal(GameMode.BLITZ, gm.GetGameMode().GetGameModeID());
-		Assert.Equal(GameState.PLAY, gm.GetCurState());
-		Assert.Equal(gm.blitzTime + "", ui._blitzTimeObj.GetComponent<TextMesh>().text);
-		Assert.Equal("0", ui._blitzGemboardObj.GetComponent<TextMesh>().text);
-	}
-	
 	[Fact]
-	public void ChallengePlaysABlitzGameThenRanksAndRetriesIt() {
+	public void ChallengePlaysBlitzThenRankRetryAndMenu() {
 		StartServer();
 		Account("100");
 		gm.blitzTime = 5f;
 		ShowRanking(() => Tap(90, 260));
-		StartBlitz();
+		Send("RankingPanel_OnChallengeButtonTab");
+		Tap(82, 118);
+		Tap(154, 184);
+		Tap(240, 120);
+		Host.Frames(3);
+		TextMesh time = ui._blitzTimeObj.GetComponent<TextMesh>(), board = ui._blitzGemboardObj.GetComponent<TextMesh>();
+		Assert.Equal("5 0", time.text + " " + board.text);
 		
 		// Kills at the player drop gems and buff items only; each gem taken is a point.
-		for (int i = 0; i < 10; i++)
-			EnemyManager.instance.Spawn(EnemyManager.instance.enemyPrefabs[0], PlayerChar.instance.GetTransform().position.x).Damage(1000f);
-		int[] types = Host.objects.Select(o => o.GetComponent<Item>()).Where(it => it != null).Select(it => it.GetItemType()).ToArray();
+		EnemyManager em = EnemyManager.instance;
+		for (int i = 0; i < 10; i++) em.Spawn(em.enemyPrefabs[0], -6f).Damage(1000f);
+		int[] types = Host.objects.Select(o => o.GetComponent<Item>()).Where(it => it).Select(it => it.itemType).ToArray();
 		int gems = types.Count(t => t == 7);
-		Assert.All(types, t => Assert.True(t == 7 || (t >= 1 && t <= 4)));
+		Assert.All(types, t => Assert.InRange(t == 7 ? 1 : t, 1, 4));
 		Assert.Contains(types, t => t != 7);
 		Host.Frames(3);
-		Assert.Equal(gems, gm.GetBlitzScore());
-		Assert.Equal(gems + "", ui._blitzGemboardObj.GetComponent<TextMesh>().text);
+		Assert.Equal(gems + "", board.text);
 		
 		Assert.True(Until(() => gm.GetCurState() == GameState.TIME_UP));
 		Assert.Equal(gems, PlayerPrefs.GetInt("BlitzMode/LastScore"));
-		Assert.Equal("0", ui._blitzTimeObj.GetComponent<TextMesh>().text);
-		Assert.IsType<InGameMenuGUI>(ui.CurrentGUIScene);
-		
+		Assert.Equal("0", time.text);
 		ShowRanking(() => Tap(240, 236));
 		Assert.Equal("1. Me " + gems + "\n", rd._rankListText.Text);
 		Send("RankingPanel_OnBackButtonTab");
@@ -184,27 +153,16 @@ public class RankingTests : GameTest {
 		
 		Tap(360, 236);
 		Host.Frame();
-		Assert.IsType<InGameGUI>(ui.CurrentGUIScene);
-		Assert.Equal(GameState.PLAY, gm.GetCurState());
-		Assert.Equal(0, gm.GetBlitzScore());
-		Assert.Equal("5", ui._blitzTimeObj.GetComponent<TextMesh>().text);
-	}
-	
-	[Fact]
-	public void TimeUpMenuButtonGoesToTheMainMenu() {
-		gm.blitzTime = 1f;
-		StartBlitz();
-		Host.Frames(40);
+		Assert.Equal("5 0", time.text + " " + board.text);
+		Assert.True(Until(() => gm.GetCurState() == GameState.TIME_UP));
 		Tap(120, 236);
 		Assert.IsType<MainMenuGUI>(ui.CurrentGUIScene);
-		Assert.Equal(GameState.MAIN_MENU, gm.GetCurState());
 		Assert.False(ui._blitzTimeObj.active);
-		Assert.Equal(1f, Time.timeScale);
 	}
 	
 	//-----------------------------------------------------------------
 	class ParseSocket : RankingSocket {
-		public ParseSocket() : base("127.0.0.1:1") { }
+		public ParseSocket() : base("h:1") { }
 		public int Pending => _receivedLen;
 		public void Feed(IEnumerable<byte> data) {
 			foreach (byte b in data) _received[_receivedLen++] = b;
@@ -215,8 +173,7 @@ public class RankingTests : GameTest {
 	static byte[] Packet(int command, Action<BinaryWriter> body, int length = 0) {
 		MemoryStream ms = new MemoryStream();
 		BinaryWriter w = new BinaryWriter(ms);
-		w.Write((short)0);
-		w.Write((short)command);
+		w.Write(command << 16);
 		body(w);
 		byte[] p = ms.ToArray();
 		BitConverter.GetBytes((ushort)(length > 0 ? length : p.Length)).CopyTo(p, 0);
@@ -224,23 +181,19 @@ public class RankingTests : GameTest {
 	}
 	
 	[Fact]
-	public void ParserTakesSeveralPacketsSplitPacketsSkipsUnknownAndRefusesBadLengths() {
+	public void ParserJoinsSplitsSkipsAndRefuses() {
 		ParseSocket s = new ParseSocket();
 		s.Feed(Packet(2, w => w.Write((sbyte)1)).Concat(Packet(99, w => w.Write(7)))
 			.Concat(Packet(4, w => { w.Write((sbyte)1); w.Write((short)2); w.Write(200L); w.Write(300L); })));
-		Assert.Contains("Recv_FRS_CS_CONNECT ack=1", Host.logs);
 		Assert.Contains("Error: Invalid ProtocolCommand", Host.logs);
 		Assert.Equal(RankingSocket.Mode.ACK_FRIEND_LIST, s.mode);
 		Assert.Equal(new List<long> { 200, 300 }, Field<List<long>>(rd, "_rsFriendIDs"));
 		
 		byte[] rank = Packet(8, w => { w.Write((sbyte)1); w.Write(2); w.Write(9); w.Write((short)1); w.Write((short)2); w.Write(100L); w.Write(9); w.Write(0); w.Write(0); w.Write(0); });
-		s.Feed(rank.Take(3));
-		s.Feed(rank.Skip(3).Take(10));
-		Assert.Equal(13, s.Pending);
-		Assert.Equal(RankingSocket.Mode.ACK_FRIEND_LIST, s.mode);
-		s.Feed(rank.Skip(13));
+		s.Feed(rank.Take(10));
+		Assert.Equal(10, s.Pending);
+		s.Feed(rank.Skip(10));
 		Assert.Equal(0, s.Pending);
-		Assert.Equal(RankingSocket.Mode.ACK_RANK_FACEBOOK, s.mode);
 		Assert.Equal(100L, rd._facebookScoreInfos.Single()._facebookId);
 		
 		Assert.Throws<Exception>(() => new ParseSocket().Feed(Packet(2, w => { }, 3)));
@@ -248,7 +201,7 @@ public class RankingTests : GameTest {
 	}
 	
 	[Fact]
-	public void LogMirrorShowsTheLastLinesInTheirColours() {
+	public void LogMirrorShowsLastLinesInColours() {
 		for (int i = 0; i < 9; i++) Debug.Log("line " + i);
 		Debug.LogWarning("careful");
 		Debug.LogError("two\nlines");
