@@ -33,6 +33,7 @@ public class RankingTests : GameTest {
 	
 	public override void Dispose() {
 		rd.End();
+		File.Delete(account);
 		if (server != null) { server.Kill(true); server.WaitForExit(3000); }
 		base.Dispose();
 	}
