@@ -74,7 +74,9 @@ public static class GameScene {
 	
 	static GameObject Projectile<T>(string name, bool rotateOnVelocity) where T : Projectile {
 		GameObject prefab = Body(name, true);
-		Add<T>(prefab).rotateOnVelocity = rotateOnVelocity;
+		T projectile = Add<T>(prefab);
+		projectile.rotateOnVelocity = rotateOnVelocity;
+		projectile.camShakeDistOnCritical = 0.1f;
 		return prefab;
 	}
 	
@@ -273,7 +275,8 @@ public static class GameScene {
 		enemies.enemyPrefabs = new GameObject[2];
 		for (int i = 0; i < 2; i++) {
 			GameObject enemyObj = Host.NewPrefab(i == 0 ? "Enemy" : "ShieldEnemy");
-			Box(enemyObj, new Vector3(0f, 1f, 0f), new Vector3(1f, 2f, 1f), true);
+			enemyObj.transform.position = new Vector3(0f, 1f, 0f);
+			Box(enemyObj, Vector3.zero, new Vector3(1f, 2f, 1f), true);
 			EnemyChar enemy = Add<EnemyChar>(enemyObj);
 			enemy.maxHP = 30f + 10f * i;
 			enemy.hasShield = i == 1;

@@ -93,13 +93,18 @@ public static class Host {
 			Time.deltaTime = Time.fixedDeltaTime;
 			ForEachLive(true, c => Call(c, Hooks.Of(c).FixedUpdate));
 			Physics.Step(Time.fixedDeltaTime);
+			DestroyDue();
 			Time.deltaTime = dt;
 		}
 		ForEachLive(true, c => Call(c, Hooks.Of(c).Update));
 		ForEachLive(true, c => Call(c, Hooks.Of(c).LateUpdate));
 		drawn.Clear();
 		ForEachLive(true, c => Call(c, Hooks.Of(c).OnGUI));
+		DestroyDue();
+	}
 
+	// As the engine's delayed destroy: after each fixed step and at the frame's end.
+	static void DestroyDue() {
 		var due = pendingDestroy.FindAll(p => p.when <= Time.time);
 		pendingDestroy.RemoveAll(p => p.when <= Time.time);
 		foreach (var p in due) {

@@ -69,10 +69,7 @@ public static class Physics {
 			for (int j = i + 1; j < cols.Count; j++) {
 				Collider a = cols[i], b = cols[j];
 				if (ReferenceEquals(a.gameObject, b.gameObject) || Related(a.transform, b.transform)) continue;
-				if (a.rigidbody is null && b.rigidbody is null) continue;
-				a.Box(out var amin, out var amax);
-				b.Box(out var bmin, out var bmax);
-				if (amin.x >= bmax.x || bmin.x >= amax.x || amin.y >= bmax.y || bmin.y >= amax.y || amin.z >= bmax.z || bmin.z >= amax.z) continue;
+				if (a.rigidbody is null && b.rigidbody is null || !Overlap(a, b)) continue;
 				var key = a.id < b.id ? (a.id, b.id) : (b.id, a.id);
 				now[key] = (a, b, a.isTrigger || b.isTrigger);
 			}
@@ -82,7 +79,16 @@ public static class Physics {
 		}
 		foreach (var (key, p) in pairs)
 			if (!now.ContainsKey(key) && !p.a.destroyed && !p.b.destroyed) Both(p.a, p.b, p.trigger ? "OnTriggerExit" : "OnCollisionExit", p.trigger);
+		// A body that a handler moved apart (a bounce) touches anew the next time.
+		foreach (var key in new List<(int, int)>(now.Keys))
+			if (!Overlap(now[key].a, now[key].b)) now.Remove(key);
 		pairs = now;
+	}
+
+	static bool Overlap(Collider a, Collider b) {
+		a.Box(out var amin, out var amax);
+		b.Box(out var bmin, out var bmax);
+		return !(amin.x >= bmax.x || bmin.x >= amax.x || amin.y >= bmax.y || bmin.y >= amax.y || amin.z >= bmax.z || bmin.z >= amax.z);
 	}
 
 	static void Both(Collider a, Collider b, string method, bool trigger) {
