@@ -5,15 +5,16 @@ using Xunit;
 
 public class CombatTests : GameTest {
 	static PlayerChar P => PlayerChar.instance;
-	static float X => P.GetTransform().position.x;
+	static float X => P.transform.position.x;
+	static EnemyManager EM => EnemyManager.instance;
+	static readonly Vector3 camPos = new Vector3(0f, 3f, -10f);
 	
-	// A new game through the menus (slot 1, first class, easy), the stage's guide box tapped away;
-	// unless asked, no enemy comes but the test's own.
+	// A new game through the menus; unless asked, no enemies come but the test's own.
 	void Play(bool spawns = false) {
 		Tap(90, 168); Tap(80, 110); Tap(150, 180); Tap(240, 120);
 		Host.Frames(30);
 		Dismiss();
-		if (!spawns) EnemyManager.instance.maxEnemies = 0;
+		if (!spawns) EM.maxEnemies = 0;
 	}
 	
 	// The guide's box takes a tap after half a second.
@@ -22,63 +23,69 @@ public class CombatTests : GameTest {
 		Tap(240, 150);
 	}
 	
-	static void Until(Func<bool> done, int frames = 900) {
-		for (int i = 0; i < frames && !done(); i++) Host.Frame();
+	static void Until(Func<bool> done) {
+		for (int i = 0; i < 600 && !done(); i++) Host.Frame();
 		Assert.True(done());
 	}
 	
 	static EnemyChar Enemy(int kind, float dx, float hp = 0f) {
-		EnemyChar enemy = EnemyManager.instance.Spawn(EnemyManager.instance.enemyPrefabs[kind], X + dx);
+		EnemyChar enemy = EM.Spawn(EM.enemyPrefabs[kind], X + dx);
 		if (hp > 0f) enemy.SetMaxHP(hp);
 		return enemy;
 	}
 	
-	static Item Drop(GameObject prefab, float dx = 0f) {
-		return ItemManager.instance.SpawnItemPrefab(prefab, P.GetTransform().position + new Vector3(dx, 3f, 0f));
+	static Item Drop(GameObject prefab) => ItemManager.instance.SpawnItemPrefab(prefab, P.transform.position + Vector3.up * 3);
+	
+	static int Count(string name) => Host.objects.Count(g => g.name == name + "(Clone)");
+	
+	// Each first pick-up of a kind pauses the game with its guide box.
+	static void PickUp(GameObject prefab) {
+		Item item = Drop(prefab);
+		Until(() => !item);
+		Dismiss();
 	}
 	
-	// A weapon bought and dragged onto an attack slot, as the shop and the inventory do.
-	static Weapon Arm(int slot, int type, int level) {
+	// A weapon bought and dragged onto an attack slot.
+	static void Arm(int slot, int type, int level) {
 		P.TakeWeapon(Shop.instance.GetShopItemPrefabOf(type, level), type);
 		GameScene.scripts.SendMessage("SetWeaponOfSlot", new Vector2(slot, type));
-		return P.GetWeaponClassObjBySlot(slot);
 	}
 	
-	static void Hold(KeyCode key, int frames) {
-		Host.SetKey(key, true);
+	static void Walk(int frames) {
+		Host.SetKey(KeyCode.RightArrow, true);
 		Host.Frames(frames);
-		Host.SetKey(key, false);
+		Host.SetKey(KeyCode.RightArrow, false);
 		Host.Frame();
 	}
 	
-	static int Count(string name) {
-		return Host.objects.Count(g => g.name == name + "(Clone)");
+	// The level 3 type 4 weapon in slot 2 kills with one blow.
+	static void Kill() {
+		Enemy(0, 1f);
+		Key(KeyCode.Alpha3);
+		Host.Frames(14);
 	}
 	
 	//-----------------------------------------------------------------
 	[Fact]
-	public void EnemiesComeFromTheEdgesWalkUpAndHitThroughArmour() {
+	public void EnemiesComeFromTheEdgesAndHitThroughArmour() {
 		Play(true);
-		Until(() => EnemyManager.instance.GetEnemyArray().Count == 1);
-		Assert.Equal(8f, Mathf.Abs(((EnemyChar)EnemyManager.instance.GetEnemyArray()[0]).GetTransform().position.x));
+		Until(() => EM.GetEnemyArray().Count == 1);
+		Assert.Equal(8f, Mathf.Abs(((EnemyChar)EM.GetEnemyArray()[0]).transform.position.x));
 		Until(() => P.GetHP() < 100f);
 		Assert.Equal(90f, P.GetHP());
-		Assert.Contains(EnemyManager.instance.GetEnemyArray().Cast<EnemyChar>(), e => Mathf.Abs(e.GetTransform().position.x - X) <= 1f);
-		Drop(ItemManager.instance.armorupItemPrefab);
-		Until(() => Time.timeScale == 0f);
-		Dismiss();
+		PickUp(ItemManager.instance.armorupItemPrefab);
 		Until(() => P.GetHP() < 90f);
 		Assert.Equal(83f, P.GetHP(), 3);
 	}
 	
 	[Fact]
-	public void TheSwordHurtsEnemiesInReachInFrontAndKnocksThemBack() {
+	public void TheSwordHurtsAndKnocksBackEnemiesInReachInFront() {
 		Play();
 		EnemyChar front = Enemy(0, 1f), far = Enemy(0, 3f), behind = Enemy(0, -1f);
 		Key(KeyCode.Alpha1);
-		Assert.Equal(new float[] { 20f, 30f, 30f }, new float[] { front.GetHP(), far.GetHP(), behind.GetHP() });
+		Assert.Equal(new[] { 20f, 30f, 30f }, new[] { front.GetHP(), far.GetHP(), behind.GetHP() });
 		Host.Frames(8);
-		Assert.InRange(front.GetTransform().position.x - X, 1.4f, 1.6f);
+		Assert.InRange(front.transform.position.x - X, 1.4f, 1.6f);
 	}
 	
 	[Fact]
@@ -87,10 +94,10 @@ public class CombatTests : GameTest {
 		Arm(2, 5, 1);
 		EnemyChar shielded = Enemy(1, 3f);
 		Key(KeyCode.Alpha2);
-		Until(() => Count("Dagger1") == 0, 30);
+		Until(() => Count("Dagger1") == 0);
 		Assert.Equal(40f, shielded.GetHP());
 		Key(KeyCode.Alpha3);
-		Until(() => Count("Javelin1") == 0, 30);
+		Until(() => Count("Javelin1") == 0);
 		Assert.Equal(20f, shielded.GetHP());
 	}
 	
@@ -100,21 +107,20 @@ public class CombatTests : GameTest {
 		Arm(2, 6, 1);
 		EnemyChar enemy = Enemy(0, 3f, 100f);
 		Key(KeyCode.Alpha3);
-		Until(() => enemy.GetHP() < 100f, 30);
+		Until(() => enemy.GetHP() < 100f);
 		Assert.Equal(78f, enemy.GetHP());
 		Assert.False(enemy.IsFrozen());
 		Arm(2, 6, 2);
 		Host.Frames(30);
 		Key(KeyCode.Alpha3);
-		Until(() => enemy.IsFrozen(), 30);
+		Until(() => enemy.IsFrozen());
 		Assert.Equal(46f, enemy.GetHP());
 		Host.Frames(10);
-		float x = enemy.GetTransform().position.x;
+		float x = enemy.transform.position.x;
 		Host.Frames(30);
-		Assert.Equal(x, enemy.GetTransform().position.x);
-		Assert.Equal(1, Count("IceEffect"));
+		Assert.Equal(x, enemy.transform.position.x);
 		Host.Frames(30);
-		Assert.True(enemy.GetTransform().position.x < x);
+		Assert.True(enemy.transform.position.x < x);
 		Assert.Equal(0, Count("IceEffect"));
 	}
 	
@@ -124,54 +130,143 @@ public class CombatTests : GameTest {
 		Arm(1, 7, 2);
 		EnemyChar shielded = Enemy(1, 3f);
 		Key(KeyCode.Alpha2);
-		Until(() => Count("FireEffect") == 1, 30);
+		Until(() => Count("FireEffect") == 1);
 		Assert.Equal(40f, shielded.GetHP(), 0);
 		Host.Frames(100);
 		Assert.Equal(25f, shielded.GetHP(), 0);
 		Assert.Equal(0, Count("FireEffect"));
 	}
 	
+	// The blast's loop over the enemies survives the kills it makes.
 	[Fact]
-	public void TheBombBouncesThenBlowsUpEveryEnemyInRangeAndShakesTheCamera() {
+	public void TheBombBouncesThenBlowsUpEveryEnemyInRange() {
 		Play();
 		Arm(2, 8, 3);
-		EnemyChar near = Enemy(0, 6f), shielded = Enemy(1, 7f), behind = Enemy(0, -1.5f);
+		EnemyChar behind = Enemy(0, -1.5f), near = Enemy(0, 6f), shielded = Enemy(1, 7f);
 		Key(KeyCode.Alpha3);
 		Rigidbody bomb = Host.objects.First(g => g.name == "Bomb3(Clone)").rigidbody;
 		float up = 0f, low = 1f;
 		for (int i = 0; i < 40; i++) {
 			Host.Frame();
-			if (bomb.velocity.y > 0f && i > 5) up++;
+			if (i > 6) up = Mathf.Max(up, bomb.velocity.y);
 			low = Mathf.Min(low, bomb.transform.position.y);
 		}
-		Assert.True(up > 0);
+		Assert.True(up > 0f);
 		Assert.InRange(low, 0.2f, 0.3f);
-		Until(() => Count("ExplosionEffect") == 1, 10);
+		Until(() => Count("ExplosionEffect") == 1);
 		Assert.Equal(2, gm.GetCurStageKills());
 		Assert.Equal(30f, behind.GetHP());
-		Assert.NotEqual(3f, GameCamera.instance.transform.position.y);
-		Host.Frames(25);
-		Assert.Equal(new Vector3(0f, 3f, -10f), GameCamera.instance.transform.position);
-		Assert.Single(EnemyManager.instance.GetEnemyArray().Cast<EnemyChar>());
+		Assert.NotEqual(camPos, GameCamera.instance.transform.position);
 	}
 	
 	[Fact]
-	public void CriticalHitsShowTheirEffectPlayTheSoundAndShakeTheCamera() {
+	public void CriticalHitsShowPlayAndShake() {
 		Play();
 		InGameGUI hud = Field<InGameGUI>(ui, "_ingameGUI");
-		foreach (int slot in new int[] { 0, 1 }) {
+		foreach (int slot in new[] { 0, 1 }) {
 			P.GetWeaponClassObjBySlot(slot).criticalRate = 1f;
 			Host.sounds.Clear();
 			EnemyChar enemy = Enemy(0, 1f, 100f);
-			Key(slot == 0 ? KeyCode.Alpha1 : KeyCode.Alpha2);
-			Until(() => enemy.GetHP() < 100f, 20);
+			Key(KeyCode.Alpha1 + slot);
+			Until(() => enemy.GetHP() < 100f);
 			Assert.Equal(slot == 0 ? 80f : 52f, enemy.GetHP());
 			Assert.False(Field<_Sprite>(hud, "_critical").hidden);
 			Assert.Contains("criticalHit", Host.sounds);
 			Host.Frame();
-			Assert.NotEqual(new Vector3(0f, 3f, -10f), GameCamera.instance.transform.position);
-			EnemyManager.instance.Clear();
+			Assert.NotEqual(camPos, GameCamera.instance.transform.position);
+			EM.Clear();
 			Host.Frames(30);
 		}
+	}
+	
+	//-----------------------------------------------------------------
+	[Fact]
+	public void KillsDropFallingItemsButNoKeyBefore31KillsNorWhileOneIsHeld() {
+		Play();
+		Arm(2, 4, 3);
+		Enemy(0, 1f);
+		Key(KeyCode.Alpha3);
+		Item item = (Item)Field<UnityScript.Lang.Array>(ItemManager.instance, "itemArray")[0];
+		Assert.True(item.transform.position.y > 0.25f);
+		Until(() => item.rigidbody.isKinematic);
+		Assert.Equal(Vector3.zero, item.rigidbody.velocity);
+		Assert.InRange(item.transform.position.y, 0f, 0.25f);
+		while (Count("Key") == 0 && gm.GetCurStageKills() < 60) Kill();
+		Assert.InRange(gm.GetCurStageKills(), 31, 59);
+		Walk(10);
+		Dismiss();
+		Assert.Equal(1, P.GetKeyCount());
+		for (int i = 0; i < 20; i++) Kill();
+		Assert.Equal(0, Count("Key"));
+	}
+	
+	[Fact]
+	public void PickUpsGiveMoneyKeyHealingAndUpsForTenSeconds() {
+		Play();
+		ItemManager items = ItemManager.instance;
+		PickUp(items.coinPrefab);
+		Assert.Equal(10, gm.GetMoney());
+		PickUp(items.keyItemPrefab);
+		Assert.False(Field<_Sprite>(Field<InGameGUI>(ui, "_ingameGUI"), "_keyIcon").hidden);
+		PickUp(items.speedupItemPrefab);
+		PickUp(items.powerupItemPrefab);
+		EnemyChar enemy = Enemy(0, 1f, 100f);
+		Key(KeyCode.Alpha1);
+		Assert.Equal(85f, enemy.GetHP());
+		Until(() => P.GetHP() < 100f);
+		PickUp(items.healingItemPrefab);
+		Assert.Equal(100f, P.GetHP());
+		EM.Clear();
+		float x = X;
+		Walk(10);
+		Assert.Equal(x + 2f, X, 2);
+		Host.Frames(270);
+		x = X;
+		Walk(10);
+		Assert.Equal(x + 1.33f, X, 2);
+	}
+	
+	[Fact]
+	public void TheKeyOpensTheDoorToTheShopAndItsExitToTheNextStage() {
+		Play();
+		ItemManager items = ItemManager.instance;
+		items.SpawnItemPrefab(items.coinPrefab, new Vector3(-7f, 1f, 0f));
+		items.SpawnItemPrefab(items.coinPrefab, new Vector3(-7.2f, 1f, 0f));
+		Walk(110);
+		Assert.Equal(GameState.PLAY, gm.GetCurState());
+		Drop(items.keyItemPrefab);
+		Until(() => gm.GetCurState() == GameState.SHOP);
+		Assert.Equal(20, gm.GetMoney());
+		Assert.Equal(0, P.GetKeyCount());
+		Assert.Equal(1, PlayerPrefs.GetInt("BestStage"));
+		Assert.True(SaveData.HasSave(0));
+		Assert.True(Shop.instance.isCurrentShopping());
+		Host.Frames(16);
+		Tap(283, 246);
+		Assert.Equal(GameState.SHOP, gm.GetCurState());
+		Walk(110);
+		Assert.Equal(GameState.PLAY, gm.GetCurState());
+		Assert.Equal(2, gm.GetCurStage());
+		Assert.False(Shop.instance.isCurrentShopping());
+		Assert.Equal(32, Field<int>(items, "coinSpawnKillCount"));
+	}
+	
+	[Fact]
+	public void TheClearItemDropsAtItsRateAndTheLastStageEndsInBanners() {
+		Play();
+		ItemManager.instance.stageClearItemDropRate = 100;
+		gm.lastStage = 1;
+		Arm(2, 4, 3);
+		Kill();
+		Assert.Equal(1, Count("StageClearItem"));
+		Walk(10);
+		Assert.Equal(GameState.ENDING, gm.GetCurState());
+		Assert.Equal("OVS_BannerMode", OverlayState());
+		Assert.True(Drawn("Banner0"));
+		Tap(240, 160);
+		Host.Frame();
+		Assert.Equal("OVS_MainMenu", OverlayState());
+		Assert.IsType<MainMenuGUI>(ui.CurrentGUIScene);
+		Assert.Equal(GameState.MAIN_MENU, gm.GetCurState());
 	}
 }

@@ -192,6 +192,8 @@ public class GameManager : MonoBehaviour {
 		}
 		curState = GameState.SHOP;
 		SaveGame();
+		// The shop is left at the right edge, so it opens with the player back at the left.
+		PlayerChar.instance.ResetPosition(stageMinX + 1f);
 		Shop.instance.StartShop();
 		gameEventHandler.OnShopStarted();
 	}
