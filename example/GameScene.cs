@@ -275,6 +275,7 @@ public static class GameScene {
 		enemies.enemyPrefabs = new GameObject[2];
 		for (int i = 0; i < 2; i++) {
 			GameObject enemyObj = Host.NewPrefab(i == 0 ? "Enemy" : "ShieldEnemy");
+			// Pivot at the middle, so drops fall from there.
 			enemyObj.transform.position = new Vector3(0f, 1f, 0f);
 			Box(enemyObj, Vector3.zero, new Vector3(1f, 2f, 1f), true);
 			EnemyChar enemy = Add<EnemyChar>(enemyObj);
