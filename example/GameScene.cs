@@ -222,7 +222,7 @@ public static class GameScene {
 		gm.overlayDisplay = overlay;
 		gm.bgmManager = bgm;
 		gm.textBox = textBox;
-		gm.moneyText = Text("Money", new Vector3(6f, 7f, 0f));
+		gm.moneyText = Text("Money", new Vector3(6.25f, 6.1f, 0f));
 		
 		bgm.audioObj = Add<AudioSource>(Obj("BGM", Vector3.zero));
 		bgm.bgmClips = new AudioClip[] { Clip("bgm0"), Clip("bgm1") };

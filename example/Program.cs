@@ -102,7 +102,8 @@ public static class Program {
 			TextMesh text = (TextMesh)obj.GetComponent(typeof(TextMesh));
 			SpriteText spriteText = (SpriteText)obj.GetComponent(typeof(SpriteText));
 			if (text != null && !string.IsNullOrEmpty(text.text)) sb.AppendLine("text " + obj.name + ": " + text.text.Replace("\n", " | "));
-			if (spriteText != null && !string.IsNullOrEmpty(spriteText.Text) && obj.name != "LogGUIText")
+			// EZGUI texts show while a panel other than the empty one is brought in.
+			if (spriteText != null && !string.IsNullOrEmpty(spriteText.Text) && obj.name != "LogGUIText" && UIPanelManager.instance.CurrentPanel != "EmptyPanel")
 				sb.AppendLine("text " + obj.name + ": " + spriteText.Text.Replace("\n", " | "));
 		}
 		return sb.ToString();

@@ -237,7 +237,7 @@ public class CombatTests : GameTest {
 		Assert.True(SaveData.HasSave(0));
 		Assert.True(Shop.instance.isCurrentShopping());
 		Host.Frames(16);
-		Tap(283, 246);
+		Tap(283, 298);
 		Assert.Equal(GameState.SHOP, gm.GetCurState());
 		Walk(110);
 		Assert.Equal(2, gm.GetCurStage());

@@ -32,7 +32,7 @@ public class MenuTests : GameTest {
 	// The exit question answered yes: the game is saved and the main menu shows.
 	static void ExitToMenu() {
 		Key(KeyCode.Escape);
-		Tap(197, 246);
+		Tap(197, 298);
 	}
 	
 	static void Send(string method) {

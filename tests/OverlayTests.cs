@@ -91,7 +91,7 @@ public class OverlayTests : GameTest {
 		StartGame(0);
 		PlayerChar.instance.TakeWeapon(Shop.instance.GetShopItemPrefabOf(0, 2), 0);
 		ClearStage();
-		Tap(283, 246);
+		Tap(283, 298);
 		Tap(368, 144);
 		See("Label 185.6,120,172,100 Level 2 armor\n2800 CP");
 		Tap(197, 256);
@@ -199,7 +199,7 @@ public class OverlayTests : GameTest {
 		StartGame(0);
 		gm.AddMoney(100);
 		ClearStage();
-		Tap(283, 246);
+		Tap(283, 298);
 		PlayerChar.instance.ResetPosition(gm.stageMaxX);
 		Host.Frame();
 		Assert.Equal(2, gm.GetCurStage());
@@ -218,7 +218,7 @@ public class OverlayTests : GameTest {
 		Tap(240, 160);
 		StartGame(0);
 		Key(KeyCode.Escape);
-		Tap(197, 246);
+		Tap(197, 298);
 		Tap(90, 168);
 		See("Label 8,70,148,96 Slot 1 Warrior\nStage : 1\nMoney : 0\nNormal");
 		See("Label 167.8,70,148,96 Slot 2\nEmpty");

@@ -129,13 +129,13 @@ public class PlayTests : GameTest {
 	[Fact]
 	public void InventoryPausesAndDragSetsASlotAndTheButtonResumes() {
 		StartGame();
-		Tap(402, 27);
+		Tap(40, 80);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(hud.inventory.IsShow);
 		_Sprite[] cells = Field<_Sprite[]>(hud.inventory, "_icons");
 		Assert.Equal(new[] { 0, 7 }, Enumerable.Range(0, 9).Where(i => !cells[i].hidden));
 		// The guide's inventory box holds the pause: the button is not taken meanwhile.
-		Tap(402, 27);
+		Tap(40, 80);
 		Assert.True(hud.inventory.IsShow);
 		Host.Frames(15); Tap(240, 100);
 		Assert.Equal(0f, Time.timeScale);
@@ -147,7 +147,7 @@ public class PlayTests : GameTest {
 		Assert.Null(pc.GetWeaponClassObjBySlot(1));
 		_Sprite[] icons = Field<_Sprite[]>(hud, "_weaponIcons");
 		Assert.Equal(new[] { false, true, false, true }, icons.Select(Hidden));
-		Tap(402, 27);
+		Tap(40, 80);
 		Assert.False(hud.inventory.IsShow);
 		Assert.Equal(1f, Time.timeScale);
 	}
@@ -158,7 +158,7 @@ public class PlayTests : GameTest {
 		Key(KeyCode.Escape);
 		Assert.True(Drawn("Do you want to exit to main menu?"));
 		Assert.Equal(0f, Time.timeScale);
-		Tap(283, 246);
+		Tap(283, 298);
 		Assert.False(gm.textBox.IsShow());
 		Assert.Equal(1f, Time.timeScale);
 		float x = X;
@@ -166,7 +166,7 @@ public class PlayTests : GameTest {
 		Assert.True(X > x);
 		Tap(452, 27);
 		Assert.True(gm.textBox.IsShow());
-		Tap(197, 246);
+		Tap(197, 298);
 		Assert.Equal(GameState.MAIN_MENU, gm.GetCurState());
 		Assert.IsType<MainMenuGUI>(ui.CurrentGUIScene);
 		Assert.Equal("OVS_MainMenu", OverlayState());
@@ -181,13 +181,13 @@ public class PlayTests : GameTest {
 		gm.ClearStage();
 		Assert.True(Shop.instance.isCurrentShopping());
 		Key(KeyCode.Escape);
-		Tap(197, 246);
+		Tap(197, 298);
 		Assert.False(Shop.instance.isCurrentShopping());
 		Assert.Equal(2, PlayerPrefs.GetInt("Slot0/Stage"));
 		Assert.DoesNotContain("Quit", Host.events);
 		Key(KeyCode.Escape);
 		Assert.True(Drawn("Do you want to exit?"));
-		Tap(197, 246);
+		Tap(197, 298);
 		Assert.Contains("Quit", Host.events);
 	}
 	
@@ -214,7 +214,7 @@ public class PlayTests : GameTest {
 		Assert.True(bgm.isPlaying);
 		Assert.Equal("bgm0", bgm.clip.name);
 		Key(KeyCode.Escape);
-		Tap(197, 246);
+		Tap(197, 298);
 		Assert.False(bgm.isPlaying);
 		Tap(90, 214);
 		Tap(320, 80);

@@ -48,8 +48,8 @@ public class ShopTests : GameTest {
 		Tap(240, 150);
 	}
 	
-	static void Yes() { Tap(197, 246); }
-	static void No() { Tap(283, 246); }
+	static void Yes() { Tap(197, 298); }
+	static void No() { Tap(283, 298); }
 	
 	static void Buy(int i) {
 		TapIcon(i);

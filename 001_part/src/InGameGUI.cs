@@ -6,9 +6,9 @@ using UnityEngine;
 // ------------------------------------
 public class InGameGUI : GUIScene {
 	
-	protected Rect hpBarBgPos = new Rect(10.0f, 10.0f, 150.0f, 14.0f);
+	protected Rect hpBarBgPos = new Rect(65.0f, 53.0f, 150.0f, 14.0f);
 	protected Rect hpBarBgSrc = new Rect(0.0f, 800.0f, 150.0f, 14.0f);
-	protected Rect hpBarPos = new Rect(12.0f, 12.0f, 146.0f, 10.0f);
+	protected Rect hpBarPos = new Rect(67.0f, 55.0f, 146.0f, 10.0f);
 	protected Rect hpBarSrc = new Rect(0.0f, 816.0f, 146.0f, 10.0f);
 	protected _Sprite _hpBar;
 	protected float _maxHP = 1.0f;
@@ -28,7 +28,7 @@ public class InGameGUI : GUIScene {
 	protected _Sprite _keyIcon;
 	protected bool _keyShown;
 	
-	protected Rect invenBtnPos = new Rect(380.0f, 5.0f, 45.0f, 45.0f);
+	protected Rect invenBtnPos = new Rect(18.0f, 58.0f, 45.0f, 45.0f);
 	protected Rect invenBtnNormal = new Rect(0.0f, 864.0f, 45.0f, 45.0f);
 	protected Rect invenBtnDown = new Rect(45.0f, 864.0f, 45.0f, 45.0f);
 	protected _Sprite _invenButton;

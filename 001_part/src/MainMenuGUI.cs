@@ -5,32 +5,32 @@ using UnityEngine;
 // ------------------------------------
 public class MainMenuGUI : GUIScene {
 	
-	protected Rect newGameBtnPos = new Rect(20.0f, 150.0f, 140.0f, 36.0f);
+	protected Rect newGameBtnPos = new Rect(20.0f, 144.0f, 140.0f, 36.0f);
 	protected Rect newGameBtnNormal = new Rect(0.0f, 36.0f, 140.0f, 36.0f);
 	protected Rect newGameBtnDown = new Rect(140.0f, 36.0f, 140.0f, 36.0f);
 	protected _Sprite _newGameButton;
 	
-	protected Rect continueBtnPos = new Rect(180.0f, 150.0f, 140.0f, 36.0f);
+	protected Rect continueBtnPos = new Rect(180.0f, 144.0f, 140.0f, 36.0f);
 	protected Rect continueBtnNormal = new Rect(0.0f, 72.0f, 140.0f, 36.0f);
 	protected Rect continueBtnDown = new Rect(140.0f, 72.0f, 140.0f, 36.0f);
 	protected _Sprite _continueButton;
 	
-	protected Rect optionBtnPos = new Rect(20.0f, 196.0f, 140.0f, 36.0f);
+	protected Rect optionBtnPos = new Rect(20.0f, 186.0f, 140.0f, 36.0f);
 	protected Rect optionBtnNormal = new Rect(0.0f, 108.0f, 140.0f, 36.0f);
 	protected Rect optionBtnDown = new Rect(140.0f, 108.0f, 140.0f, 36.0f);
 	protected _Sprite _optionButton;
 	
-	protected Rect creditBtnPos = new Rect(180.0f, 196.0f, 140.0f, 36.0f);
+	protected Rect creditBtnPos = new Rect(180.0f, 186.0f, 140.0f, 36.0f);
 	protected Rect creditBtnNormal = new Rect(0.0f, 144.0f, 140.0f, 36.0f);
 	protected Rect creditBtnDown = new Rect(140.0f, 144.0f, 140.0f, 36.0f);
 	protected _Sprite _creditButton;
 	
-	protected Rect rankBtnPos = new Rect(20.0f, 242.0f, 140.0f, 36.0f);
+	protected Rect rankBtnPos = new Rect(20.0f, 228.0f, 140.0f, 36.0f);
 	protected Rect rankBtnNormal = new Rect(0.0f, 180.0f, 140.0f, 36.0f);
 	protected Rect rankBtnDown = new Rect(140.0f, 180.0f, 140.0f, 36.0f);
 	protected _Sprite _rankButton;
 	
-	protected Rect shopBtnPos = new Rect(180.0f, 242.0f, 140.0f, 36.0f);
+	protected Rect shopBtnPos = new Rect(180.0f, 228.0f, 140.0f, 36.0f);
 	protected Rect shopBtnNormal = new Rect(0.0f, 216.0f, 140.0f, 36.0f);
 	protected Rect shopBtnDown = new Rect(140.0f, 216.0f, 140.0f, 36.0f);
 	protected _Sprite _shopButton;

@@ -16,8 +16,8 @@ public class TextBox : MonoBehaviour {
 	public System.Action<bool> callback_onYesNo;
 	
 	protected Rect boxRect = new Rect(40, 90, 400, 130);
-	protected Rect yesButtonRect = new Rect(165, 230, 64, 32);
-	protected Rect noButtonRect = new Rect(251, 230, 64, 32);
+	protected Rect yesButtonRect = new Rect(165, 282, 64, 32);
+	protected Rect noButtonRect = new Rect(251, 282, 64, 32);
 	protected string text = string.Empty;
 	protected Texture image;
 	protected bool show;

@@ -14,6 +14,7 @@ public class _SpriteUI : MonoBehaviour
 	protected Dictionary<_Sprite, _SpriteButton> _buttons = new Dictionary<_Sprite, _SpriteButton>();
 
 	protected Vector2 _lastMousePos;
+	protected _Sprite _pressedSprite;
 	// Sprite under each touch index at its last event, for OnTouchExit.
 	protected Dictionary<int, _Sprite> _touchSprites = new Dictionary<int, _Sprite>();
 
@@ -112,14 +113,16 @@ public class _SpriteUI : MonoBehaviour
 		if (Input.GetMouseButtonDown(0))
 		{
 			_Sprite sprite = HitTest(pos);
+			_pressedSprite = sprite;
 			uiManager.OnInputDown(pos);
 			uiManager.OnMouseDown(sprite, pos);
 		}
 		else if (Input.GetMouseButtonUp(0))
 		{
+			// A button counts as released on only when the press began on it too.
 			_Sprite sprite = HitTest(pos);
 			uiManager.OnInputUp(pos);
-			uiManager.OnMouseUp(sprite, pos);
+			uiManager.OnMouseUp(sprite == _pressedSprite ? sprite : null, pos);
 		}
 		else if (Input.GetMouseButton(0) && (pos.x != _lastMousePos.x || pos.y != _lastMousePos.y))
 		{
