@@ -28,7 +28,8 @@ public static class Program {
 			}
 		}
 		GameScene.Build(o);
-		Host.Frames(2);
+		realTime = true;
+		Frames(2);
 		
 		string line;
 		while ((line = Console.ReadLine()) != null && !Host.events.Contains("Quit")) {
@@ -51,14 +52,14 @@ public static class Program {
 		case "key":
 			KeyCode key = Enum.Parse<KeyCode>(w[1], true);
 			Host.SetKey(key, true);
-			Host.Frames(w.Length > 2 ? int.Parse(w[2]) : 1);
+			Frames(w.Length > 2 ? int.Parse(w[2]) : 1);
 			Host.SetKey(key, false);
-			Host.Frame();
+			Frames(1);
 			break;
-		case "frames": Host.Frames(int.Parse(w[1])); break;
+		case "frames": Frames(int.Parse(w[1])); break;
 		case "send":
 			Host.UnitySendMessage(w[1], w[2], w.Length > 3 ? string.Join(" ", w, 3, w.Length - 3) : string.Empty);
-			Host.Frame();
+			Frames(1);
 			break;
 		case "screen": Console.Write(Screen()); break;
 		case "quit": return false;
@@ -67,17 +68,28 @@ public static class Program {
 		return true;
 	}
 	
+	// The example runs frames at their real pace (30 a second), so the ranking socket's answers
+	// arrive between them as they would on the device; the tests run them at once.
+	static bool realTime;
+	
+	static void Frames(int n) {
+		for (int i = 0; i < n; i++) {
+			Host.Frame();
+			if (realTime) System.Threading.Thread.Sleep(33);
+		}
+	}
+	
 	// A touch held for the given frames at a position measured from the top left, then released.
 	public static void Hold(float x, float y, int frames) {
 		float sy = UnityEngine.Screen.height - y;
 		Host.SetPointer(x, sy, TouchPhase.Began);
-		Host.Frame();
+		Frames(1);
 		for (int i = 1; i < frames; i++) {
 			Host.SetPointer(x, sy, TouchPhase.Stationary);
-			Host.Frame();
+			Frames(1);
 		}
 		Host.SetPointer(x, sy, TouchPhase.Ended);
-		Host.Frame();
+		Frames(1);
 		Host.ClearPointer();
 	}
 	
