@@ -1,5 +1,5 @@
 // The host: builds the scene, runs frames and reads commands from standard input, one a line:
-// tap x y / hold x y frames / key name frames / frames n / send object method [arg] / screen / quit
+// tap x y / hold x y frames / drag x1 y1 x2 y2 frames / key name frames / frames n / send object method [arg] / screen / quit
 // (positions in screen pixels from the top left).
 using System;
 using System.Text;
@@ -49,6 +49,7 @@ public static class Program {
 		switch (w[0]) {
 		case "tap": Hold(float.Parse(w[1]), float.Parse(w[2]), 1); break;
 		case "hold": Hold(float.Parse(w[1]), float.Parse(w[2]), int.Parse(w[3])); break;
+		case "drag": Drag(float.Parse(w[1]), float.Parse(w[2]), float.Parse(w[3]), float.Parse(w[4]), int.Parse(w[5])); break;
 		case "key":
 			KeyCode key = Enum.Parse<KeyCode>(w[1], true);
 			Host.SetKey(key, true);
@@ -93,6 +94,21 @@ public static class Program {
 		Host.ClearPointer();
 	}
 	
+	// A touch moved in steps from one position to another over the given frames, then released.
+	static void Drag(float x1, float y1, float x2, float y2, int frames) {
+		float h = UnityEngine.Screen.height;
+		Host.SetPointer(x1, h - y1, TouchPhase.Began);
+		Frames(1);
+		for (int i = 1; i <= frames; i++) {
+			float t = (float)i / frames;
+			Host.SetPointer(x1 + (x2 - x1) * t, h - (y1 + (y2 - y1) * t), TouchPhase.Moved);
+			Frames(1);
+		}
+		Host.SetPointer(x2, h - y2, TouchPhase.Ended);
+		Frames(1);
+		Host.ClearPointer();
+	}
+	
 	//-----------------------------------------------------------------
 	// What the renderer would show this frame.
 	public static string Screen() {
@@ -102,9 +118,14 @@ public static class Program {
 		sb.AppendLine("scene: " + (ui.CurrentGUIScene == null ? "none" : ui.CurrentGUIScene.GetType().Name)
 			+ "  state: " + GameManager.instance.GetCurState() + "  stage: " + GameManager.instance.GetCurStage()
 			+ "  money: " + GameManager.instance.GetMoney() + "  HP: " + PlayerChar.instance.GetHP());
+		// Visible sprites: buttons, then the other elements.
 		sb.Append("buttons:");
 		foreach (_Sprite s in ui._spriteUI.sprites)
 			if (s.isButton && !s.hidden) sb.Append(" (" + s.position.x + "," + s.position.y + "," + s.width + "," + s.height + ")");
+		sb.AppendLine();
+		sb.Append("elements:");
+		foreach (_Sprite s in ui._spriteUI.sprites)
+			if (!s.isButton && !s.hidden) sb.Append(" (" + s.position.x + "," + s.position.y + "," + s.width + "," + s.height + " uv " + s.uv.x + "," + s.uv.y + ")");
 		sb.AppendLine();
 		sb.AppendLine("overlay: " + (overlay.gameObject.active ? overlay.GetCurState().GetType().Name : "off"));
 		foreach (string d in Host.drawn) sb.AppendLine("  " + d.Replace("\n", " | "));
@@ -115,8 +136,8 @@ public static class Program {
 			SpriteText spriteText = (SpriteText)obj.GetComponent(typeof(SpriteText));
 			if (text != null && !string.IsNullOrEmpty(text.text)) sb.AppendLine("text " + obj.name + ": " + text.text.Replace("\n", " | "));
 			// EZGUI texts show while a panel other than the empty one is brought in.
-			if (spriteText != null && !string.IsNullOrEmpty(spriteText.Text) && obj.name != "LogGUIText" && UIPanelManager.instance.CurrentPanel != "EmptyPanel")
-				sb.AppendLine("text " + obj.name + ": " + spriteText.Text.Replace("\n", " | "));
+			if (spriteText != null && !string.IsNullOrEmpty(spriteText.Text) && (obj.name == "LogGUIText" || UIPanelManager.instance.CurrentPanel != "EmptyPanel"))
+				sb.AppendLine("text " + obj.name + ": " + spriteText.Text.Replace("\r", string.Empty).Replace("\n", " | "));
 		}
 		return sb.ToString();
 	}

@@ -246,6 +246,17 @@ public class CombatTests : GameTest {
 	}
 	
 	[Fact]
+	public void TheDoorTakesEveryKeySoNoneCarriesIntoTheNextStage() {
+		Play();
+		P.AddKey();
+		P.AddKey();
+		P.transform.position = new Vector3(gm.stageMaxX, 0f, 0f);
+		Host.Frame();
+		Assert.Equal(GameState.SHOP, gm.GetCurState());
+		Assert.Equal(0, P.GetKeyCount());
+	}
+	
+	[Fact]
 	public void TheClearItemDropsAtItsRateAndTheLastStageEndsInBanners() {
 		Play();
 		ItemManager.instance.stageClearItemDropRate = 100;

@@ -107,6 +107,15 @@ public class OverlayTests : GameTest {
 		Assert.False(Shop.instance.productIcons[12].transform.Find("Price").gameObject.active);
 		Tap(368, 144);
 		See("Level 3 armor\n2800 CP");
+		// At the main menu the premium shop sells into the slot's saved game.
+		Tap(283, 256);
+		Key(KeyCode.Escape);
+		Tap(197, 298);
+		Tap(250, 246);
+		Tap(345, 110);
+		Tap(197, 256);
+		Assert.Equal(7400, SaveData.GetCPoint());
+		Assert.Equal("3,0,0,0,0,0,0,3,0;0;3;0,7,-1,-1", PlayerPrefs.GetString("Slot0/Gear"));
 	}
 	
 	[Fact]

@@ -151,6 +151,11 @@ public class RankingTests : GameTest {
 		Assert.Equal("1. Me " + gems + "\n", rd._rankListText.Text);
 		Send("RankingPanel_OnBackButtonTab");
 		Assert.IsType<InGameMenuGUI>(ui.CurrentGUIScene);
+		// Challenge from there, then back on the save slots, returns to that menu.
+		ShowRanking(() => Tap(240, 236));
+		Send("RankingPanel_OnChallengeButtonTab");
+		Tap(48, 296);
+		Assert.IsType<InGameMenuGUI>(ui.CurrentGUIScene);
 		
 		Tap(360, 236);
 		Host.Frame();

@@ -45,7 +45,13 @@ public class SaveSlotGUI : GUIScene {
 		
 		if (sprite == _backButton) {
 			_myUIManager.PlayButtonSound();
-			_myUIManager.ChangeToMainMenuGUI();
+			// Reached by Challenge from a ranking opened after a blitz game: back to its menu.
+			if (GameManager.instance.GetCurState() == GameState.TIME_UP) {
+				_myUIManager.ChangeToInGameGUI();
+				_myUIManager.MsgShowInGameMenu();
+			}
+			else
+				_myUIManager.ChangeToMainMenuGUI();
 			return;
 		}
 		

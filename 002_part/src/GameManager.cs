@@ -86,8 +86,13 @@ public class GameManager : MonoBehaviour {
 	}
 	
 	//-----------------------------------------------------------------
+	// The main menu holds the selected slot's saved game, so what the premium shop sells there
+	// goes into that game and its save.
 	protected virtual void GoToMainMenuState() {
 		curState = GameState.MAIN_MENU;
+		gameMode = new GameMode(GameMode.NORMAL);
+		if (!SaveData.Load(saveSlot))
+			PlayerChar.instance.ResetGear();
 		Pause(false);
 		inputManager.ActivateInput(true);
 		myUIManager._blitzTimeObj.active = false;
@@ -283,7 +288,8 @@ public class GameManager : MonoBehaviour {
 	}
 	
 	public virtual void SaveGame() {
-		if (curState == GameState.PLAY || curState == GameState.SHOP || curState == GameState.STANDBY)
+		if (curState == GameState.PLAY || curState == GameState.SHOP || curState == GameState.STANDBY
+			|| (curState == GameState.MAIN_MENU && SaveData.HasSave(saveSlot)))
 			SaveData.Save(saveSlot);
 	}
 	

@@ -176,8 +176,9 @@ public class PlayerChar : Character {
 		GameManager.instance.inputManager.RefreshKeyIcon();
 	}
 	
+	// The door takes every key held, so none carries into the next stage.
 	public virtual void UseKey() {
-		if (keyCount > 0) keyCount--;
+		keyCount = 0;
 		GameManager.instance.inputManager.RefreshKeyIcon();
 	}
 	
