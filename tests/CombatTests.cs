@@ -189,6 +189,8 @@ public class CombatTests : GameTest {
 		Assert.True(item.transform.position.y > 0.25f);
 		Until(() => item.rigidbody.isKinematic);
 		Assert.InRange(item.transform.position.y, 0f, 0.25f);
+		EM.Spawn(EM.enemyPrefabs[0], gm.stageMaxX + 1f).Damage(1000f);
+		Assert.Equal(gm.stageMaxX, ((Item)Field<UnityScript.Lang.Array>(ItemManager.instance, "itemArray")[1]).transform.position.x);
 		while (Count("Key") == 0 && gm.GetCurStageKills() < 60) Kill();
 		Assert.InRange(gm.GetCurStageKills(), 31, 59);
 		Walk(10);
@@ -228,10 +230,13 @@ public class CombatTests : GameTest {
 		Play();
 		ItemManager items = ItemManager.instance;
 		foreach (float x in new[] { -7f, -7.2f }) items.SpawnItemPrefab(items.coinPrefab, new Vector3(x, 1f, 0f));
+		items.SpawnItemPrefab(items.keyItemPrefab, new Vector3(-7.4f, 1f, 0f));
 		Walk(110);
 		Assert.Equal(GameState.PLAY, gm.GetCurState());
 		Drop(items.keyItemPrefab);
 		Until(() => gm.GetCurState() == GameState.SHOP);
+		Host.Frame();
+		Assert.Equal(0, Count("Key"));
 		Assert.Equal(20, gm.GetMoney());
 		Assert.Equal(1, PlayerPrefs.GetInt("BestStage"));
 		Assert.True(SaveData.HasSave(0));

@@ -187,7 +187,9 @@ public class GameManager : MonoBehaviour {
 	public virtual void ClearStage() {
 		if (curState != GameState.PLAY)
 			return;
+		// Coins are collected; the other items left on the ground go with the stage.
 		ItemManager.instance.GetItemAll(6);
+		ItemManager.instance.Clear();
 		PlayerChar.instance.UseKey();
 		EnemyManager.instance.Clear();
 		SaveData.SaveBestRecord(curStage, totalKills, difficulty);
@@ -223,7 +225,9 @@ public class GameManager : MonoBehaviour {
 	public virtual void OnEnemyKilled(EnemyChar enemy) {
 		curStageKills++;
 		totalKills++;
+		// Enemies come from beyond the edges; what they drop falls inside the stage.
 		Vector3 pos = enemy.GetTransform().position;
+		pos.x = Mathf.Clamp(pos.x, stageMinX, stageMaxX);
 		ItemManager itemManager = ItemManager.instance;
 		if (gameMode.GetGameModeID() == GameMode.BLITZ) {
 			itemManager.SpawnGemItem(enemy.gemType, pos);
