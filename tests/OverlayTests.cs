@@ -66,6 +66,8 @@ public class OverlayTests : GameTest {
 		}
 		Assert.Equal(8000, SaveData.GetCPoint());
 		Assert.All(new[] { 3, 4, 5, 6, 7 }, id => Assert.True(SaveData.GetPremiumItem(0, id)));
+		// With no saved game in the slot, the gear offers have nothing to go into.
+		Assert.False(PremiumItemManager.instance.GetPremiumItem(2).IsPurchasable());
 		Constants c = Constants.instance;
 		Assert.Equal(new[] { 2f, 0.5f, 2f, 2f, 2f }, new[] { c.GetGoldMultiplier(), c.GetRangedCooltimeMultiplier(),
 			c.GetCriticalMultiplier(), c.GetBuffItemDropRateMultiplier(), c.GetBuffDurationMultiplier() });

@@ -91,7 +91,9 @@ public class GameManager : MonoBehaviour {
 	protected virtual void GoToMainMenuState() {
 		curState = GameState.MAIN_MENU;
 		gameMode = new GameMode(GameMode.NORMAL);
-		if (!SaveData.Load(saveSlot))
+		if (SaveData.Load(saveSlot))
+			PremiumItemManager.instance.RefreshItems();
+		else
 			PlayerChar.instance.ResetGear();
 		Pause(false);
 		inputManager.ActivateInput(true);
@@ -100,6 +102,11 @@ public class GameManager : MonoBehaviour {
 		myUIManager._guiBackgroundObj.active = true;
 		overlayDisplay.StartMainMenu();
 		gameObject.SendMessage("MsgSaveExist", SaveData.HasAnySave());
+	}
+	
+	// Gear offers need a game to go into: any state but the main menu, or the slot's save there.
+	public virtual bool HoldsGame() {
+		return curState != GameState.MAIN_MENU || SaveData.HasSave(saveSlot);
 	}
 	
 	public virtual void BackToMainMenu() {
