@@ -59,6 +59,8 @@ public static class Program {
 			break;
 		case "frames": Frames(int.Parse(w[1])); break;
 		case "send":
+			// Only the native side's and EZGUI's receivers: the host plays nothing else.
+			if (w[1] != "iOSMessageHandler" && w[1] != "RankingPanel") { Console.WriteLine("send: only iOSMessageHandler and RankingPanel receive messages"); break; }
 			Host.UnitySendMessage(w[1], w[2], w.Length > 3 ? string.Join(" ", w, 3, w.Length - 3) : string.Empty);
 			Frames(1);
 			break;
