@@ -273,6 +273,7 @@ public static class GameScene {
 		items.gemItemPrefabs = new GameObject[] { ItemPrefab("Gem0", 7), ItemPrefab("Gem1", 7), ItemPrefab("Gem2", 7) };
 		items.gemItemDropCountRate = new int[] { 5, 3, 2 };
 		enemies.enemyPrefabs = new GameObject[2];
+		GameObject bloodEffect = Host.NewPrefab("BloodEffect");
 		for (int i = 0; i < 2; i++) {
 			GameObject enemyObj = Host.NewPrefab(i == 0 ? "Enemy" : "ShieldEnemy");
 			// Pivot at the middle, so drops fall from there.
@@ -282,6 +283,7 @@ public static class GameScene {
 			enemy.maxHP = 30f + 10f * i;
 			enemy.hasShield = i == 1;
 			enemy.gemType = i;
+			enemy.bloodEffectPrefab = bloodEffect;
 			enemies.enemyPrefabs[i] = enemyObj;
 		}
 		

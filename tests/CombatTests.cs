@@ -89,6 +89,25 @@ public class CombatTests : GameTest {
 	}
 	
 	[Fact]
+	public void AHitShowsBloodForAMomentUntilTheOptionTurnsItOff() {
+		Play();
+		Enemy(0, 1f);
+		Key(KeyCode.Alpha1);
+		Assert.Equal(1, Count("BloodEffect"));
+		Host.Frames(16);
+		Assert.Equal(0, Count("BloodEffect"));
+		Key(KeyCode.Escape);
+		Tap(197, 298);
+		Tap(90, 214);
+		Tap(320, 200);
+		Tap(48, 296);
+		Play();
+		Enemy(0, 1f);
+		Key(KeyCode.Alpha1);
+		Assert.Equal(0, Count("BloodEffect"));
+	}
+	
+	[Fact]
 	public void AShieldBlocksTheDaggerButNotTheJavelin() {
 		Play();
 		Arm(2, 5, 1);

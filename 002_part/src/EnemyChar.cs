@@ -12,6 +12,7 @@ public class EnemyChar : Character {
 	public float attackInterval = 1f;
 	public bool hasShield;
 	public int gemType;
+	public GameObject bloodEffectPrefab;
 	
 	protected float nextAttackTime;
 	protected float stunEndTime;
@@ -54,6 +55,8 @@ public class EnemyChar : Character {
 			return;
 		knockbackSpeed = Mathf.Sign(transformObj.position.x - attacker.GetTransform().position.x) * blowPower;
 		stunEndTime = Time.time + damageStateTime;
+		// With the blood option on, a hit shows blood at the enemy for a moment.
+		if (Option.bloodON) Destroy(Instantiate(bloodEffectPrefab, transformObj.position, bloodEffectPrefab.transform.localRotation), 0.5f);
 		Damage(damage);
 	}
 	
