@@ -66,8 +66,6 @@ public class OverlayTests : GameTest {
 		}
 		Assert.Equal(8000, SaveData.GetCPoint());
 		Assert.All(new[] { 3, 4, 5, 6, 7 }, id => Assert.True(SaveData.GetPremiumItem(0, id)));
-		// With no saved game in the slot, the gear offers have nothing to go into.
-		Assert.False(PremiumItemManager.instance.GetPremiumItem(2).IsPurchasable());
 		Constants c = Constants.instance;
 		Assert.Equal(new[] { 2f, 0.5f, 2f, 2f, 2f }, new[] { c.GetGoldMultiplier(), c.GetRangedCooltimeMultiplier(),
 			c.GetCriticalMultiplier(), c.GetBuffItemDropRateMultiplier(), c.GetBuffDurationMultiplier() });
@@ -118,6 +116,19 @@ public class OverlayTests : GameTest {
 		Tap(197, 256);
 		Assert.Equal(7400, SaveData.GetCPoint());
 		Assert.Equal("3,0,0,0,0,0,0,3,0;0;3;0,7,-1,-1", PlayerPrefs.GetString("Slot0/Gear"));
+	}
+	
+	[Fact]
+	public void WithoutASaveTheMainMenusWeaponOfferIsSavedAsANewGameToContinue() {
+		SaveData.SetCPoint(20000);
+		Tap(250, 260); Tap(115, 110); Tap(197, 256); Tap(240, 294);
+		Assert.Equal(16500, SaveData.GetCPoint());
+		Tap(250, 168);
+		See("Slot 1 Warrior\nStage : 1\nMoney : 0");
+		Tap(80, 118);
+		Host.UnitySendMessage("iOSMessageHandler", "ReviewPopupCancel", "");
+		Host.Frames(2);
+		Assert.Equal(new[] { GameState.PLAY, 1, 3 }, new[] { gm.GetCurState(), gm.GetCurStage(), PlayerChar.instance.GetProductLevelOfType(0) });
 	}
 	
 	[Fact]

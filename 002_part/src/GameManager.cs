@@ -86,15 +86,16 @@ public class GameManager : MonoBehaviour {
 	}
 	
 	//-----------------------------------------------------------------
-	// The main menu holds the selected slot's saved game, so what the premium shop sells there
-	// goes into that game and its save.
+	// The main menu holds the selected slot's game, the saved one or a new game's start, so what
+	// the premium shop sells there goes into that game and its save.
 	protected virtual void GoToMainMenuState() {
 		curState = GameState.MAIN_MENU;
 		gameMode = new GameMode(GameMode.NORMAL);
-		if (SaveData.Load(saveSlot))
-			PremiumItemManager.instance.RefreshItems();
-		else
+		if (!SaveData.Load(saveSlot)) {
+			SetLoadedGame(1, 0, 0, difficulty);
 			PlayerChar.instance.ResetGear();
+		}
+		PremiumItemManager.instance.RefreshItems();
 		Pause(false);
 		inputManager.ActivateInput(true);
 		myUIManager._blitzTimeObj.active = false;
@@ -102,11 +103,6 @@ public class GameManager : MonoBehaviour {
 		myUIManager._guiBackgroundObj.active = true;
 		overlayDisplay.StartMainMenu();
 		gameObject.SendMessage("MsgSaveExist", SaveData.HasAnySave());
-	}
-	
-	// Gear offers need a game to go into: any state but the main menu, or the slot's save there.
-	public virtual bool HoldsGame() {
-		return curState != GameState.MAIN_MENU || SaveData.HasSave(saveSlot);
 	}
 	
 	public virtual void BackToMainMenu() {
@@ -300,8 +296,11 @@ public class GameManager : MonoBehaviour {
 	
 	public virtual void SaveGame() {
 		if (curState == GameState.PLAY || curState == GameState.SHOP || curState == GameState.STANDBY
-			|| (curState == GameState.MAIN_MENU && SaveData.HasSave(saveSlot)))
+			|| curState == GameState.MAIN_MENU)
 			SaveData.Save(saveSlot);
+		// A game saved at the main menu is offered to Continue there.
+		if (curState == GameState.MAIN_MENU)
+			gameObject.SendMessage("MsgSaveExist", SaveData.HasAnySave());
 	}
 	
 	//-----------------------------------------------------------------

@@ -18,7 +18,7 @@ public class PremiumArmor : PremiumItem {
 	
 	//-----------------------------------------------------------------
 	public override bool IsPurchasable() {
-		return !(_armorLevel==-1) && GameManager.instance.HoldsGame();
+		return !(_armorLevel==-1);
 	}
 	
 	//-----------------------------------------------------------------

@@ -20,7 +20,7 @@ public class PremiumWeapon1 : PremiumItem {
 
 	//-----------------------------------------------------------------
 	public override bool IsPurchasable() {
-		return !(_weaponType==-1) && GameManager.instance.HoldsGame();
+		return !(_weaponType==-1);
 	}
 	
 	//-----------------------------------------------------------------
