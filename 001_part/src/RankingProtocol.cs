@@ -67,18 +67,4 @@ public static class RankingProtocol
 		}
 		bw.Write(field);
 	}
-
-	/// <summary>
-	/// Reads a fixed-width field written by WriteString; the text ends at the first zero byte.
-	/// </summary>
-	public static string ReadString(BinaryReader br, int width)
-	{
-		byte[] field = br.ReadBytes(width);
-		if (field.Length < width)
-			throw new EndOfStreamException();
-		int len = Array.IndexOf(field, (byte)0);
-		if (len < 0)
-			len = width;
-		return Encoding.UTF8.GetString(field, 0, len);
-	}
 }

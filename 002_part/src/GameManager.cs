@@ -47,7 +47,6 @@ public class GameManager : MonoBehaviour {
 	public virtual int GetCurStageKills() { return curStageKills; }
 	public virtual int GetTotalKills() { return totalKills; }
 	public virtual int GetMoney() { return money; }
-	public virtual int GetBlitzScore() { return blitzScore; }
 	
 	//-----------------------------------------------------------------
 	public virtual void Awake() {

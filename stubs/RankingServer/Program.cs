@@ -101,6 +101,18 @@ class Program
 		return true;
 	}
 
+	// Reads a fixed-width field written by RankingProtocol.WriteString; the text ends at the first zero byte.
+	static string ReadString(BinaryReader br, int width)
+	{
+		byte[] field = br.ReadBytes(width);
+		if (field.Length < width)
+			throw new EndOfStreamException();
+		int len = Array.IndexOf(field, (byte)0);
+		if (len < 0)
+			len = width;
+		return System.Text.Encoding.UTF8.GetString(field, 0, len);
+	}
+
 	static byte[] Handle(string peer, RankingProtocol.Command command, byte[] body)
 	{
 		BinaryReader br = new BinaryReader(new MemoryStream(body));
@@ -112,10 +124,10 @@ class Program
 		{
 			case RankingProtocol.Command.FRS_CS_CONNECT:
 			{
-				string udid = RankingProtocol.ReadString(br, 56);
-				string device = RankingProtocol.ReadString(br, 20);
-				string version = RankingProtocol.ReadString(br, 10);
-				string tag = RankingProtocol.ReadString(br, 32);
+				string udid = ReadString(br, 56);
+				string device = ReadString(br, 20);
+				string version = ReadString(br, 10);
+				string tag = ReadString(br, 32);
 				Log(peer, string.Format("CONNECT udid={0} device={1} version={2} tag={3}", udid, device, version, tag));
 				bw.Write((sbyte)1);
 				answer = RankingProtocol.Command.FRS_SC_CONNECT;

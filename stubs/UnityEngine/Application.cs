@@ -45,11 +45,8 @@ public static class PlayerPrefs {
 	public static int GetInt(string key, int defaultValue) { lock (values) return values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
 	public static string GetString(string key) => GetString(key, "");
 	public static string GetString(string key, string defaultValue) { lock (values) return values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
-	public static bool HasKey(string key) { lock (values) return values.ContainsKey(key); }
 	public static void SetInt(string key, int value) => Change(() => values[key] = value);
 	public static void SetString(string key, string value) => Change(() => values[key] = value ?? "");
-	public static void DeleteKey(string key) => Change(() => values.Remove(key));
-	public static void DeleteAll() => Change(values.Clear);
 	public static void Save() { }
 
 	static void Change(Action change) {

@@ -69,21 +69,17 @@ public class Font : Object { }
 
 public class AudioClip : Object { }
 
-// Play and PlayOneShot record the clip name into Host.sounds.
+// Play records the clip name into Host.sounds.
 public class AudioSource : Behaviour {
 	public AudioClip clip;
-	public float volume = 1;
 	public bool loop, isPlaying;
-	public void Play() { isPlaying = true; Record(clip); }
+	public void Play() { isPlaying = true; Host.sounds.Add(clip is null ? "null" : clip.name); }
 	public void Stop() { isPlaying = false; }
-	public void PlayOneShot(AudioClip c) { Record(c); }
-	static void Record(AudioClip c) { Host.sounds.Add(c is null ? "null" : c.name); }
 }
 
 public class GUIStyle {
 	public string name;
 	public Font font;
-	public int fontSize;
 }
 
 public class GUISkin : Object {
@@ -96,11 +92,8 @@ public class GUISkin : Object {
 
 // Immediate-mode drawing: every call appends a line to Host.drawn.
 public static class GUI {
-	public static Color color = Color.white;
 	public static void Label(Rect r, string text) => Host.drawn.Add("Label " + Show(r) + " " + text);
 	public static void Label(Rect r, string text, GUIStyle style) => Label(r, text);
-	public static void Label(Rect r, Texture image) => DrawTexture(r, image);
-	public static void Box(Rect r, string text) => Label(r, text);
 	public static void DrawTexture(Rect r, Texture image) => Host.drawn.Add("Texture " + (image ? image.name : "null") + " " + Show(r));
 	internal static string Show(Rect r) => string.Join(",", new[] { r.x, r.y, r.width, r.height }.Select(v => v.ToString("0.#", CultureInfo.InvariantCulture)));
 }
@@ -114,7 +107,6 @@ public static class Graphics {
 // Loads <AppContext.BaseDirectory>/Resources/<path>.<ext> by extension; one object per path.
 public static class Resources {
 	internal static Dictionary<string, Object> cache = new Dictionary<string, Object>();
-	public static Object Load(string path, Type type) { var o = Load(path); return type.IsInstanceOfType(o) ? o : null; }
 	public static Object Load(string path) {
 		if (cache.TryGetValue(path, out var found)) return found;
 		string full = Path.Combine(AppContext.BaseDirectory, "Resources", path), dir = Path.GetDirectoryName(full);
@@ -122,22 +114,14 @@ public static class Resources {
 		if (Directory.Exists(dir))
 			foreach (var file in Directory.GetFiles(dir, Path.GetFileName(full) + ".*")) {
 				switch (Path.GetExtension(file).ToLowerInvariant()) {
-				case ".png": case ".jpg": obj = LoadTexture(file); break;
+				case ".png": obj = new Texture2D(0, 0); break;
 				case ".ttf": obj = new Font(); break;
-				case ".wav": case ".ogg": obj = new AudioClip(); break;
 				default: continue;
 				}
 				obj.name = Path.GetFileNameWithoutExtension(file);
 				break;
 			}
 		return cache[path] = obj;
-	}
-	// A PNG's size is read from its header; other images report 0x0.
-	static Texture2D LoadTexture(string file) {
-		var head = new byte[24];
-		using (var s = File.OpenRead(file)) s.ReadExactly(head, 0, Math.Min(24, (int)s.Length));
-		bool png = head[1] == 'P' && head[2] == 'N' && head[3] == 'G';
-		return png ? new Texture2D(head[16] << 24 | head[17] << 16 | head[18] << 8 | head[19], head[20] << 24 | head[21] << 16 | head[22] << 8 | head[23]) : new Texture2D(0, 0);
 	}
 }
 

@@ -67,7 +67,6 @@ public static class Host {
 		Input.mouseHeld = phase != TouchPhase.Ended && phase != TouchPhase.Canceled;
 	}
 	public static void ClearPointer() { Input.touch = null; Input.mouseHeld = false; }
-	public static void SetMouse(float x, float y, bool held) { Input.touch = null; Input.mousePosition = new Vector3(x, y, 0); Input.mouseHeld = held; }
 	public static void SetKey(KeyCode key, bool held) { if (held) Input.keys.Add(key); else Input.keys.Remove(key); }
 
 	public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }

@@ -47,24 +47,22 @@ public struct Touch {
 public static class Input {
 	internal static Touch? touch;
 	internal static bool mouseHeld, mouseWas, mouseDown, mouseUp;
-	internal static HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysWere = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+	internal static HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysWere = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
 	public static Vector3 mousePosition { get; internal set; }
 	public static bool multiTouchEnabled { get; set; }
 	public static Touch[] touches => touch.HasValue ? new[] { touch.Value } : new Touch[0];
 	public static int touchCount => touch.HasValue ? 1 : 0;
-	public static Touch GetTouch(int index) => touches[index];
 	public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
 	public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
 	public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
 	public static bool GetKey(KeyCode key) => keys.Contains(key);
 	public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-	public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
 
 	internal static void Reset() {
 		touch = null;
 		mouseHeld = mouseWas = mouseDown = mouseUp = false;
 		mousePosition = Vector3.zero;
-		keys.Clear(); keysWere.Clear(); keysDown.Clear(); keysUp.Clear();
+		keys.Clear(); keysWere.Clear(); keysDown.Clear();
 	}
 	// The edges of this frame, against the state of the previous one.
 	internal static void Advance() {
@@ -73,8 +71,6 @@ public static class Input {
 		mouseWas = mouseHeld;
 		keysDown = new HashSet<KeyCode>(keys);
 		keysDown.ExceptWith(keysWere);
-		keysUp = new HashSet<KeyCode>(keysWere);
-		keysUp.ExceptWith(keys);
 		keysWere = new HashSet<KeyCode>(keys);
 	}
 }

@@ -170,8 +170,6 @@ public class Transform : Component, IEnumerable {
 			if (value is not null && value.gameObject.prefab) Host.MakePrefab(gameObject);
 		}
 	}
-	public int childCount => children.Count;
-	public Transform GetChild(int index) => children[index];
 	public Transform Find(string path) {
 		Transform t = this;
 		foreach (var part in path.Split('/')) {
@@ -180,7 +178,6 @@ public class Transform : Component, IEnumerable {
 		}
 		return t;
 	}
-	public void Translate(Vector3 v) { position += v; }
 	public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 }
 

@@ -7,8 +7,6 @@ namespace UnityEngine {
 public class Rigidbody : Component {
 	public Vector3 velocity;
 	public bool useGravity = true, isKinematic;
-	public float mass = 1;
-	public void AddForce(Vector3 force) { velocity += force / mass; }
 }
 
 // An axis-aligned box; a plain Collider is a unit box.

@@ -48,7 +48,6 @@ public struct Vector3 {
 	public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 	public void Normalize() { this = normalized; }
 	public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-	public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 	public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 	public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 	public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
@@ -90,12 +89,6 @@ public struct Color {
 	public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 	public Color(float r, float g, float b) : this(r, g, b, 1) { }
 	public static Color white => new Color(1, 1, 1);
-	public static Color black => new Color(0, 0, 0);
-	public static Color red => new Color(1, 0, 0);
-	public static Color green => new Color(0, 1, 0);
-	public static Color blue => new Color(0, 0, 1);
-	public static Color yellow => new Color(1, 0.92f, 0.016f);
-	public static Color gray => new Color(0.5f, 0.5f, 0.5f);
 	public static Color clear => new Color(0, 0, 0, 0);
 	public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
 }
@@ -148,19 +141,14 @@ public static class Mathf {
 	public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 	public static float Clamp01(float v) => Clamp(v, 0, 1);
 	public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-	public static float MoveTowards(float cur, float target, float maxDelta) => Math.Abs(target - cur) <= maxDelta ? target : cur + Sign(target - cur) * maxDelta;
 	public static float Sqrt(float f) => (float)Math.Sqrt(f);
 	public static float Sin(float f) => (float)Math.Sin(f);
 	public static float Cos(float f) => (float)Math.Cos(f);
 	public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 	public static float Pow(float f, float p) => (float)Math.Pow(f, p);
 	public static float Floor(float f) => (float)Math.Floor(f);
-	public static float Ceil(float f) => (float)Math.Ceiling(f);
 	public static float Round(float f) => (float)Math.Round(f);
-	public static int FloorToInt(float f) => (int)Math.Floor(f);
 	public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-	public static int RoundToInt(float f) => (int)Math.Round(f);
-	public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8);
 }
 
 }
