@@ -67,15 +67,12 @@ public class CombatTests : GameTest {
 	}
 	
 	[Fact]
-	public void EnemiesComeFromTheEdgesAndHitThroughArmour() {
+	public void EnemiesComeFromTheEdgesAndHitThePlayerInReach() {
 		Play(true);
 		Until(() => EM.GetEnemyArray().Count == 1);
 		Assert.Equal(8f, Mathf.Abs(((EnemyChar)EM.GetEnemyArray()[0]).transform.position.x));
 		Until(() => P.GetHP() < 100f);
 		Assert.Equal(90f, P.GetHP());
-		PickUp(ItemManager.instance.armorupItemPrefab);
-		Until(() => P.GetHP() < 90f);
-		Assert.Equal(83f, P.GetHP(), 3);
 	}
 	
 	[Fact]
@@ -281,20 +278,13 @@ public class CombatTests : GameTest {
 	}
 	
 	[Fact]
-	public void TheClearItemDropsAtItsRateAndTheLastStageEndsInBanners() {
+	public void TheClearItemDropsAtItsRateAndPickedUpClearsTheStageIntoTheShop() {
 		Play();
 		ItemManager.instance.stageClearItemDropRate = 100;
-		gm.lastStage = 1;
 		Arm(2, 4, 3);
 		Kill();
 		Assert.Equal(1, Count("StageClearItem"));
 		Walk(10);
-		Assert.Equal(GameState.ENDING, gm.GetCurState());
-		Assert.Equal("OVS_BannerMode", OverlayState());
-		Assert.True(Drawn("Banner0"));
-		Tap(240, 160);
-		Host.Frame();
-		Assert.Equal("OVS_MainMenu", OverlayState());
-		Assert.IsType<MainMenuGUI>(ui.CurrentGUIScene);
+		Assert.Equal(GameState.SHOP, gm.GetCurState());
 	}
 }

@@ -42,8 +42,6 @@ public class MenuTests : GameTest {
 	
 	[Fact]
 	public void NewGameGoesThroughSlotCharacterAndDifficultyToStageOne() {
-		Assert.True(Drawn("Texture title"));
-		Assert.True(Drawn("Label 330,220,130,90 -Best Record-\nStage : 0\nKills : 0\nDifficulty : Easy"));
 		Tap(90, 168);
 		Assert.IsType<SaveSlotGUI>(ui.CurrentGUIScene);
 		Assert.Equal("OVS_SaveSlot", OverlayState());

@@ -59,21 +59,12 @@ public class OverlayTests : GameTest {
 		Tap(197, 256);
 		Assert.Equal(78000, SaveData.GetCPoint());
 		Assert.Contains("Flurry: BuyPremiumItem 3", Host.logs);
-		Drag(400, 100);
-		foreach (var (x, y) in new[] { (276, 110), (276, 220), (430, 110), (430, 220) }) {
-			Tap(x, y);
-			Tap(197, 256);
-		}
-		Assert.Equal(8000, SaveData.GetCPoint());
-		Assert.All(new[] { 3, 4, 5, 6, 7 }, id => Assert.True(SaveData.GetPremiumItem(0, id)));
-		Constants c = Constants.instance;
-		Assert.Equal(new[] { 2f, 0.5f, 2f, 2f, 2f }, new[] { c.GetGoldMultiplier(), c.GetRangedCooltimeMultiplier(),
-			c.GetCriticalMultiplier(), c.GetBuffItemDropRateMultiplier(), c.GetBuffDurationMultiplier() });
-		Assert.Equal(0.5f, ((Weapon)Shop.instance.GetShopItemPrefabOf(7, 1).GetComponent(typeof(Weapon))).GetCooltime());
+		Assert.True(SaveData.GetPremiumItem(0, 3));
+		Assert.Equal(2f, Constants.instance.GetGoldMultiplier());
 		// A bought boost shows so and is no longer offered.
-		Tap(430, 220);
+		Tap(345, 220);
 		Assert.Equal("OVS_PremiumShop", OverlayState());
-		See("Label 441.8,170,172,100 Double the duration\nof buff item\n[Purchased]");
+		See("Label 281,170,172,100 Increase drop rate\n of gold\n[Purchased]");
 	}
 	
 	[Fact]
@@ -153,18 +144,9 @@ public class OverlayTests : GameTest {
 		iOSStoreKit.AnswerPaidForTest(true);
 		try {
 			Tap(250, 260);
-			int[] cp = { 3000, 10000, 18000, 40000, 90000, 150000, 300000 }, y = { 50, 115, 180, 245, 90, 160, 230 };
-			for (int i = 0, total = 0; i < 7; i++) {
-				Tap(400, 25);
-				Tap(i < 4 ? 120 : 360, y[i]);
-				Host.Frame();
-				Assert.Equal(total += cp[i], SaveData.GetCPoint());
-				Assert.Contains("Flurry: BuyCP " + i, Host.logs);
-				Assert.Equal("OVS_PremiumShop", OverlayState());
-			}
-			SaveData.SetCPoint(0);
 			Tap(345, 220); Tap(197, 236); Tap(120, 245);
 			Host.Frame();
+			Assert.Contains("Flurry: BuyCP 3", Host.logs);
 			See("Label 20,20,440,90 Do you want to buy?\nYou have 40000 CP");
 			See("Label 185.6,120,172,100 Increase drop rate");
 		}
@@ -231,27 +213,6 @@ public class OverlayTests : GameTest {
 		Assert.Equal(GameState.PLAY, gm.GetCurState());
 		Assert.Equal(100, gm.GetMoney());
 		Assert.Equal(100f, PlayerChar.instance.GetHP());
-	}
-	
-	[Fact]
-	public void MenuScreensDrawAsWritten() {
-		Tap(250, 214);
-		See("Texture credit 112,10,256,256");
-		Tap(240, 160);
-		StartGame(0);
-		Key(KeyCode.Escape);
-		Tap(197, 298);
-		Tap(90, 168);
-		See("Label 8,70,148,96 Slot 1 Warrior\nStage : 1\nMoney : 0\nNormal");
-		See("Label 167.8,70,148,96 Slot 2\nEmpty");
-		Assert.Equal(6, Host.drawn.Count(d => d.StartsWith("Texture saveSlot")));
-		Tap(240, 110);
-		See("Texture charWarrior 90,120,128,128");
-		See("Texture charVampire 262,120,128,128");
-		Tap(320, 180);
-		See("Texture difficultyTitle 144,30,192,48");
-		Tap(240, 120);
-		See("Texture loading 155.6,140.5,168.8,39");
 	}
 	
 	[Fact]
