@@ -170,7 +170,9 @@ public class CombatTests : GameTest {
 		}
 		Assert.True(up > 0f);
 		Assert.InRange(low, 0.2f, 0.3f);
-		Until(() => Count("ExplosionEffect") == 1);
+		Until(() => Count("ExplosionEffect") > 0);
+		Host.Frames(2);
+		Assert.Equal(1, Count("ExplosionEffect"));
 		Assert.Equal(2, gm.GetCurStageKills());
 		Assert.Equal(30f, behind.GetHP());
 		Assert.NotEqual(camPos, GameCamera.instance.transform.position);

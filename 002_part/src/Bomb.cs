@@ -86,7 +86,9 @@ public class Bomb : Projectile {
 		}
 		GameCamera.instance.StartShake(camShakeDist, 0.7f);
 		
-		// The bomb removes itself after one explosion, so it cannot trigger twice.
+		// The bomb stops its fuse and removes itself after one explosion, so it cannot trigger twice
+		// in the physics steps left before the destroy at the frame's end.
+		enabled = false;
 		Destroy(gameObject);
 	}
 

@@ -92,7 +92,6 @@ public static class Host {
 			Time.deltaTime = Time.fixedDeltaTime;
 			ForEachLive(true, c => Call(c, Hooks.Of(c).FixedUpdate));
 			Physics.Step(Time.fixedDeltaTime);
-			DestroyDue();
 			Time.deltaTime = dt;
 		}
 		ForEachLive(true, c => Call(c, Hooks.Of(c).Update));
@@ -102,7 +101,7 @@ public static class Host {
 		DestroyDue();
 	}
 
-	// As the engine's delayed destroy: after each fixed step and at the frame's end.
+	// As the engine's delayed destroy: at the frame's end.
 	static void DestroyDue() {
 		var due = pendingDestroy.FindAll(p => p.when <= Time.time);
 		pendingDestroy.RemoveAll(p => p.when <= Time.time);
