@@ -67,6 +67,18 @@ public class OverlayTests : GameTest {
 		See("Label 281,170,172,100 Increase drop rate\n of gold\n[Purchased]");
 	}
 	
+	// An item of another game mode is left out; the next ones close up, as drawn and as tapped.
+	[Fact]
+	public void ItemsOfAnotherModeAreLeftOutAndTheRestCloseUp() {
+		SaveData.SetCPoint(100000);
+		Tap(250, 260);
+		PremiumItemManager.instance.GetPremiumItem(0).SetGameModeID(GameMode.BLITZ);
+		Host.Frame();
+		See("Label 281,60,172,100 Increase drop rate");
+		Tap(345, 110); Tap(197, 256);
+		Assert.True(SaveData.GetPremiumItem(0, 3));
+	}
+	
 	[Fact]
 	public void BoostsApplyOnlyInTheSlotTheyWereBoughtFor() {
 		SaveData.SetCPoint(22000);

@@ -448,12 +448,16 @@ public class OVS_PremiumShop : OverlayState {
 				else {
 					Rect rc = premiumItem1stRect;
 					rc.x+=offsetX;
-					// Hit-testing walks the same two-row column layout as On_GUI. Unlike On_GUI,
-					// it does not skip items from other game modes, so positions can differ when
-					// filtered items exist.
+					// Hit-testing walks the same two-row column layout as On_GUI, skipping the
+					// same items from other game modes.
+					int curGameModeID = GameManager.instance.GetGameMode().GetGameModeID();
+					int shown = 0;
 					for(int i=0; i<premiumItemMgr.GetPremiumItemCount(); ++i) {
+						PremiumItem item = premiumItemMgr.GetPremiumItem(i) as PremiumItem;
+						if( item.GetGameModeID() != 2 && item.GetGameModeID() != curGameModeID )
+							continue;
+						
 						if( rc.Contains( mpos )) {
-							PremiumItem item = premiumItemMgr.GetPremiumItem(i) as PremiumItem;
 							
 							if(item.IsPurchasable()) {
 								_overlayDisplay.PurchasePremiumItem( true, item );
@@ -462,7 +466,7 @@ public class OVS_PremiumShop : OverlayState {
 							}
 						}
 					
-						if(i%2 == 0)	rc.y += 0.34375f*Screen.height;
+						if(shown++%2 == 0)	rc.y += 0.34375f*Screen.height;
 						else			{
 							rc.x += 0.48f*Screen.width;
 							rc.y = premiumItem1stRect.y;
@@ -484,12 +488,13 @@ public class OVS_PremiumShop : OverlayState {
 		Rect rc = premiumItem1stRect;
 		rc.x+=offsetX;
 		Rect bRect;
+		int shown = 0;
 		
 		for(int i=0; i<itemArray.Count; ++i) {
 			PremiumItem item = itemArray[i] as PremiumItem;
 			
 			// Shows only items for the current mode or for mode ID 2, which shows in every mode. A
-			// skipped item does not advance rc.
+			// skipped item does not advance rc, and the next shown item takes its place.
 			if( item.GetGameModeID() != 2 && item.GetGameModeID() != curGameModeID )
 				continue;
 			
@@ -516,7 +521,7 @@ public class OVS_PremiumShop : OverlayState {
 			
 			Rect tRect = new Rect(iRect.x + iRect.width*0.7f, rc.y, rc.width - iRect.width, rc.height);
 			GUI.Label(tRect, item.GetDescription(), _overlayDisplay.GetLabelGUIStyle(1));
-			if(i%2 == 0)	rc.y += 0.34375f*Screen.height;
+			if(shown++%2 == 0)	rc.y += 0.34375f*Screen.height;
 			else			{
 				rc.x += 0.48f*Screen.width;
 				rc.y = premiumItem1stRect.y;
