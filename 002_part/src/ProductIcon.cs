@@ -251,8 +251,8 @@ public class ProductIcon : MonoBehaviour {
 	//-----------------------------------------------------------------
 	public virtual void Update() {
 		if (touchedTime >= 0) {
-			// The slot shrinks from 1.5x back to 1x over 0.5 seconds after a touch.
-			float t = (Time.time - touchedTime)/0.5f;
+			// The slot shrinks from 1.5x back to 1x over 0.5 seconds after a touch, ending at 1x.
+			float t = Mathf.Min((Time.time - touchedTime)/0.5f, 1.0f);
 			transformObj.localScale = originalScale * (1.5f - t*0.5f);
 			if (t >= 1.0f) {
 				touchedTime = -1;
