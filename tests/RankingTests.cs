@@ -202,6 +202,13 @@ public class RankingTests : GameTest {
 		Assert.Equal(0, s.Pending);
 		Assert.Equal(100L, rd._facebookScoreInfos.Single()._facebookId);
 		
+		// A friend update sent as two packets is acknowledged by the second reply only.
+		s.Send_FRS_CS_UPDATE_FRIEND_INFO(new List<long> { 1 }, new List<long> { 2 });
+		s.Feed(Packet(6, w => { }));
+		Assert.Equal(RankingSocket.Mode.REQ_UPDATE_FRIEND_INFO, s.mode);
+		s.Feed(Packet(6, w => { }));
+		Assert.Equal(RankingSocket.Mode.ACK_UPDATE_FRIEND_INFO, s.mode);
+		
 		Assert.Throws<Exception>(() => new ParseSocket().Feed(Packet(2, w => { }, 3)));
 		Assert.Throws<Exception>(() => new ParseSocket().Feed(Packet(2, w => w.Write((sbyte)1), 20000)));
 	}

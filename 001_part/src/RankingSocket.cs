@@ -24,6 +24,8 @@ public class RankingSocket : GameSocket
     }
 
     protected Mode _mode;
+    // Replies still due for the packets of the last friend update.
+    protected int _pendingUpdateCount;
 
     protected ReadMemoryStream _packetStream;
 
@@ -190,6 +192,8 @@ public class RankingSocket : GameSocket
         // Each packet holds at most 100 entries, because the count is written as a single byte.
         // Adds and removes are split into separate packets.
         int maxSendCount = 100;
+        // One reply comes for each packet, and the update is acknowledged by the last of them.
+        _pendingUpdateCount = (addIDs.Count + maxSendCount - 1) / maxSendCount + (removeIDs.Count + maxSendCount - 1) / maxSendCount;
         // 1. Add
         for (int offset = 0; offset < addIDs.Count; offset += maxSendCount)
         {
@@ -310,7 +314,9 @@ public class RankingSocket : GameSocket
     public void Recv_FRS_CS_UPDATE_FRIEND_INFO(byte[] data)
     {
         // 응답 처리
-        _mode = Mode.ACK_UPDATE_FRIEND_INFO;
+        // The reply to the update's last packet acknowledges it.
+        if (--_pendingUpdateCount <= 0)
+            _mode = Mode.ACK_UPDATE_FRIEND_INFO;
     }
 
     /// <summary>
