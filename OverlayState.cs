@@ -1,425 +1,544 @@
 using UnityEngine;
+using UnityScript.Lang;
 
 [System.Serializable]
-public class OVS_PurchaseItem : OverlayState
-{
+public class OverlayState {
+	protected int _ID;
+	protected OverlayDisplay _overlayDisplay;
 	
-	protected PremiumItem selectedItem;
-	protected bool backToPremiumShop=true;
+	protected Rect fullScreenRect;
 	
-	protected Rect textRect = new Rect(20,20,440,90);
-	protected Rect itemDescRect = new Rect(140,120,220,100);
-	protected Rect yesButtonRect = new Rect(165,240,64,32);
-	protected Rect noButtonRect	= new Rect(251,240,64,32);
-	
-	public OVS_PurchaseItem()
-	{
-		textRect=AdjustRect1(textRect);
-		itemDescRect=AdjustRect1(itemDescRect);
-		yesButtonRect=AdjustRect1(yesButtonRect);
-		noButtonRect=AdjustRect1(noButtonRect);
+	public virtual int GetID() {
+		return _ID;
 	}
 	
-	public virtual void SetBackToPremiumShop(bool b)
-	{
-		backToPremiumShop=b;
+	/// <summary>
+	/// fullScreenRect is captured here, so a later screen size change is not reflected.
+	/// </summary>
+	public virtual void Init(int id, OverlayDisplay overlayDisplay) {
+		_ID = id;
+		_overlayDisplay = overlayDisplay;
+		
+		fullScreenRect = new Rect(0, 0, Screen.width, Screen.height);
 	}
 	
-	public virtual void SetSelectedItem(PremiumItem selectedItem1)	
-	{
-		selectedItem=selectedItem1;
-	}
-	
-	public override void Start () 
-	{
-	}
-	
-	
-	public override void Update () 
-	{
-		if(Input.GetMouseButtonUp(0))
-		{
-			Vector2 screenPoint=new Vector2(Input.mousePosition.x,Screen.height-Input.mousePosition.y);  
-			
-			if(yesButtonRect.Contains(screenPoint))
-			{
-			    if(selectedItem.OnPurchase())
-			    {
-			    	SaveData.SetCPoint(SaveData.GetCPoint()-selectedItem.GetPrice());
-        			GameManager.instance.SaveGame();
-        			
-        			FlurryLogHelper.Event_BuyPremiumItem(selectedItem.GetID());
-			    }
-			    
-				PremiumItemManager.instance.RefreshItems();
-				
-				GoBack();
-			}
-			else if(noButtonRect.Contains(screenPoint))
-			{
-				GoBack();
-			}
-		}
-	}
-	
-	public virtual void GoBack()
-	{
-        if(backToPremiumShop)
-        	_overlayDisplay.StartPremiumShop();
-        else
-        	_overlayDisplay.SetNoneState();
-	}
-	
-	public override void On_GUI () 
-	{
-		Graphics.DrawTexture(fullScreenRect,_overlayDisplay.backgroundTexture);
-		
-		GUI.Label(textRect,"Do you want to buy?\nYou have "+SaveData.GetCPoint()+" CP",_overlayDisplay.GetLabelGUIStyle(2));
-		
-		Graphics.DrawTexture(itemDescRect,_overlayDisplay.saveSlotTexture);
-		Rect itemIconRect=new Rect(itemDescRect.x+Screen.width*0.025f,itemDescRect.y+Screen.height*0.075f,Screen.width*0.1f,Screen.height*0.15f);
-		
-		Graphics.DrawTexture(itemIconRect,_overlayDisplay.premiumIconTexture,selectedItem.GetIconRect(),0,0,0,0);
-		
-		
-		Rect descTextRect=new Rect(itemIconRect.x+itemIconRect.width*0.7f,itemDescRect.y,itemDescRect.width-itemIconRect.width,itemDescRect.height);
-		GUI.Label(descTextRect,selectedItem.GetDescription(),_overlayDisplay.GetLabelGUIStyle(1));
-		
-		
-		
-	    Rect rect=GetButtonRect(yesButtonRect);
-			
-	    Graphics.DrawTexture(rect,_overlayDisplay.yesButtonTexture);
-	    
-	    rect=GetButtonRect(noButtonRect);
-	    Graphics.DrawTexture(rect,_overlayDisplay.noButtonTexture);
-	}
+	public virtual void Start() {
 
+	}
+	public virtual void Update() {
+
+	}
+	
+	public virtual void On_GUI() {
+
+	}
+	
+	/// <summary>
+	/// Scales only the position from the 480x320 layout and keeps width and height in pixels. On
+	/// 960x640, (330,220) becomes (660,440).
+	/// </summary>
+	public virtual Rect AdjustRect(Rect rc) {
+		rc.x = rc.x/480 * Screen.width;
+		rc.y = rc.y/320 * Screen.height;
+					
+		return rc;
+	}
+	
+	/// <summary>
+	/// Scales position and size from the 480x320 layout. Aspect is not preserved, so non-3:2
+	/// screens stretch.
+	/// </summary>
+	public virtual Rect AdjustRect1(Rect rc) {
+		rc.x		= rc.x/480 * Screen.width;
+		rc.y		= rc.y/320 * Screen.height;
+		rc.width		= rc.width/480 * Screen.width;
+		rc.height		= rc.height/320 * Screen.height;
+					
+		return rc;
+	}
+	
+	public virtual Rect GetButtonRect (Rect orgRect) {
+		Rect newRect;
+		bool touched;
+		
+		// GUI coordinates have y going down while Input has y going up, hence the flip.
+		Vector2 mpos = new Vector2(Input.mousePosition.x, Screen.height-Input.mousePosition.y);
+		
+		touched = Input.GetMouseButton( 0 );
+		if(touched && orgRect.Contains(mpos)) {
+			// While held, the button shrinks to 90% around its centre (5% inset on each side) as
+			// press feedback.
+			newRect = new Rect(orgRect.x + orgRect.width*0.05f, orgRect.y + orgRect.height*0.05f, 
+								orgRect.width*0.9f, orgRect.height*0.9f);
+			return newRect;
+		}
+		
+		return orgRect;
+	}
+	
+	public virtual bool GetButtonDown (Rect btnRect) {
+		Vector2 mpos = new Vector2(Input.mousePosition.x, Screen.height-Input.mousePosition.y);
+		
+		bool touched = Input.GetMouseButton( 0 );
+		if(touched && btnRect.Contains(mpos))	return true;
+		
+		return false;
+	}
 }
-[System.Serializable]
-public class OVS_NotEnoughCPoint	 : OverlayState
-{
-	protected bool backToPremiumShop=true;
-	protected PremiumItem	 selectedItem;
-	
-	protected Rect textRect = new Rect(40,60,400,100);
-	protected Rect yesButtonRect = new Rect(165,220,64,32);
-	protected Rect noButtonRect	= new Rect(251,220,64,32);
-	
-	public OVS_NotEnoughCPoint()
-	{
-		textRect=AdjustRect1(textRect);
-		yesButtonRect=AdjustRect1(yesButtonRect);
-		noButtonRect=AdjustRect1(noButtonRect);
-	}
-	
-	public virtual void SetBackToPremiumShop(bool b)
-	{
-		backToPremiumShop=b;
-	}
-	
-	public virtual void SetSelectedItem(PremiumItem	 selectedItem1)	
-	{
-		selectedItem=selectedItem1;
-	}
-	
-	public override void Start () 
-	{
-	}
-	
-	public virtual void GoBack()
-	{
-        if(backToPremiumShop)
-        	_overlayDisplay.StartPremiumShop();
-        else
-        	_overlayDisplay.SetNoneState();
-	}
-	
-	public override void Update () 
-	{
-		if(Input.GetMouseButtonUp(0))
-		{
-			Vector2 screenPoint=new Vector2(Input.mousePosition.x,Screen.height-Input.mousePosition.y);  
-			
-			if(yesButtonRect.Contains(screenPoint))
-			{
-				_overlayDisplay.StartPurchaseCPoint(backToPremiumShop,selectedItem);
-			}
-			else if(noButtonRect.Contains(screenPoint))
-			{
-				GoBack();
-			}
-		}
-	}
-	
-	public override void On_GUI () 
-	{
-		Graphics.DrawTexture(fullScreenRect,_overlayDisplay.backgroundTexture);
-		
-		GUI.Label(textRect,"Not enough CP\nDo you want to buy CP?",_overlayDisplay.GetLabelGUIStyle(2));
-				
-		
-	    Rect rect=GetButtonRect(yesButtonRect);
-	    Graphics.DrawTexture(rect,_overlayDisplay.yesButtonTexture);
-	    
-	    rect=GetButtonRect(noButtonRect);
-	    Graphics.DrawTexture(rect,_overlayDisplay.noButtonTexture);
-	}
-	
 
+[System.Serializable]
+public class OVS_MainMenu : OverlayState {
+	protected Rect titleRect;
+	protected Rect titleSrcRect;
+	protected Rect bestRecordRect;
+	protected string bestRecordText;
+	
+	public OVS_MainMenu() {
+		// The constructor scales with the screen size at construction time.
+		titleRect = new Rect(40, 7, 400, 132);
+		// UV source rect that draws only the top third of the title texture.
+		titleSrcRect = new Rect(0.0f, 0.67f, 1.0f, 0.33f);
+		bestRecordRect = new Rect(330, 220, 130, 90);
+		
+		titleRect = AdjustRect1(titleRect);
+		bestRecordRect = AdjustRect(bestRecordRect);
+	}
+	
+	public override void Start() {
+		SaveData.LoadBestRecord();
+		bestRecordText =   "-Best Record-\nStage : " + SaveData.bestStage
+						 + "\nKills : " + SaveData.bestKills
+						 + "\nDifficulty : ";
+		// Any value other than 0 or 1 shows as Hard.
+		if(SaveData.bestDifficulty == 0)		bestRecordText += "Easy";
+		else if(SaveData.bestDifficulty == 1)	bestRecordText += "Normal";
+		else									bestRecordText += "Hard";
+	
+	}
+	
+	public override void Update() {
+
+	}
+	
+	public override void On_GUI() {
+		Graphics.DrawTexture(titleRect, _overlayDisplay.titleTexture, titleSrcRect, 0, 0, 0, 0);
+		GUI.Label(bestRecordRect, bestRecordText, _overlayDisplay.GetLabelGUIStyle(1));
+	}
 }
+
 [System.Serializable]
-public class OVS_PurchaseCPoint : OverlayState
-{	
-	protected bool backToPremiumShop=true;
-	protected PremiumItem selectedItem;
+public class OVS_BannerMode : OverlayState {
+	protected Rect bannerRect;
+	protected Rect bannerTextRect;
+	protected Texture[] bannerTextures;
+	protected Texture bannerTextTexture;
 	
+	protected float bannerStartTime;
 	
-	protected Rect backBtnRect = new Rect(192,276,96,48);
-	
-	protected Rect option1Rect = new Rect(20,20,200,60);
-	protected Rect option2Rect = new Rect(20,85,200,60);
-	protected Rect option3Rect = new Rect(20,150,200,60);
-	protected Rect option4Rect = new Rect(20,215,200,60);
-	
-	protected Rect option5Rect = new Rect(260,60,200,60);
-	protected Rect option6Rect = new Rect(260,130,200,60);
-	protected Rect option7Rect = new Rect(260,200,200,60);
-
-	
-	protected Rect connectingTextRect = new Rect(40,100,400,100);
-	
-	protected string currency="USD";
-    protected UnityScript.Lang.Array arrID=new UnityScript.Lang.Array();
-    protected float[] prices=new float[7];
-
-	protected int purchasingIndex=-1;
-	
-	public OVS_PurchaseCPoint()
-	{
-		backBtnRect=AdjustRect1(backBtnRect);
+	public OVS_BannerMode() {
+		bannerRect = new Rect(0, 0, 480, 320);
+		bannerTextRect = new Rect(0, 0, 391, 175);
 		
-		option1Rect=AdjustRect1(option1Rect);
-		option2Rect=AdjustRect1(option2Rect);
-		option3Rect=AdjustRect1(option3Rect);
-		option4Rect=AdjustRect1(option4Rect);
-		option5Rect=AdjustRect1(option5Rect);
-		option6Rect=AdjustRect1(option6Rect);
-		option7Rect=AdjustRect1(option7Rect);
+		bannerTextures = new Texture[5];
 		
-		connectingTextRect=AdjustRect1(connectingTextRect);
-		
-		prices[0]=0.99f;
-        prices[1]=2.99f;
-        prices[2]=4.99f;
-        prices[3]=9.99f;
-        prices[4]=19.99f;
-        prices[5]=29.99f;
-        prices[6]=49.99f;
-        
-        InitStoreKit();
+		bannerRect = AdjustRect1(bannerRect);
+		bannerTextRect = AdjustRect1(bannerTextRect);
 	}
 	
-    public virtual void SetBackToPremiumShop(bool b)
-	{
-		backToPremiumShop=b;
-	}
-	
-	public virtual void SetSelectedItem(PremiumItem selectedItem1)	
-	{
-		selectedItem=selectedItem1;
-	}
-	
-	public virtual void InitStoreKit()
-	{
-        arrID.Add("CH_3000CP");
-        arrID.Add("CH_10000CP");
-        arrID.Add("CH_18000CP");
-        arrID.Add("CH_40000CP");
-        arrID.Add("CH_90000CP");
-        arrID.Add("CH_150000CP");
-        arrID.Add("CH_240000CP");
-       
-		iOSStoreKit.StartStoreKit();
+	public override void Start() {
+		bannerStartTime = Time.time;
 		
-  		iOSStoreKit.SetSendMsgObjName("Scripts");
-
-		for(int i=0; i<arrID.Count; i++)
-		{
-			iOSStoreKit.AddProductIdentifier((string)arrID[i]);
+		LoadBanners();
+	}
+	
+	public override void Update() {		
+		// Any tap release leaves the banners and returns to the main menu.
+		if((Input.touchCount > 0 && Input.touches[0].phase == TouchPhase.Ended) ||
+			Input.GetMouseButtonUp(0) ) {
+			UnLoadBanners();
+			
+			GameManager.instance.BackToMainMenu();
+			_overlayDisplay.SetNoneState();
+		}
+	}
+	
+	public override void On_GUI() {
+		// Each banner shows for 3 seconds, then the display wraps over all five. At 7 seconds it
+		// is index 2.
+		int i = (int)(Time.time - bannerStartTime);
+		int tidx = (i/3) % bannerTextures.Length;
+			
+		Graphics.DrawTexture(bannerRect, bannerTextures[tidx], new Rect(0.0f, 0.0f, 1.0f, 1.0f), 0, 0, 0, 0, new Color(0.25f, 0.25f, 0.25f, 1));
+		GUI.DrawTexture(bannerTextRect, bannerTextTexture); // no-aspect
+	}
+	
+	public virtual void LoadBanners() {
+		// A missing asset logs and leaves a null slot. Drawing that slot later is not guarded.
+		for(int i=0; i<5; ++i) {
+			Object asset = Resources.Load("Banner/Banner"+i);
+			
+			if(asset == null)	Debug.Log("null!!");
+			bannerTextures[i] = asset as Texture;
 		}
 		
-		iOSStoreKit.RequestProductData();
-	}
-	
-	public virtual void RefreshPriceInfo()
-	{
-        currency=iOSStoreKit.GetProductCurrency();
-        for(int i=0; i<7; i++)
-      		prices[i]=iOSStoreKit.GetProductPrice(i);
-	}
-	
-	public override void Start () 
-	{
-		purchasingIndex=-1;
-	}
-	
-	
-	public virtual void GoBack()
-	{
-        if(backToPremiumShop)
-        	_overlayDisplay.StartPremiumShop();
-        else
-        	_overlayDisplay.SetNoneState();
-	}
-	
-	public virtual void Purchased()
-	{
-		if(selectedItem==null)
-			GoBack();
+		if(Constants.instance.isKoreaVersion)
+			bannerTextTexture = Resources.Load("Banner/BannerTextKor") as Texture;
 		else
-			_overlayDisplay.PurchasePremiumItem(backToPremiumShop,selectedItem);
+			bannerTextTexture = Resources.Load("Banner/BannerText") as Texture;
 	}
 	
-	public virtual void BeginPurchase(int index)
-	{
-	   	purchasingIndex=index;
-	   	iOSStoreKit.RequestForBuy(index);
-	}
-	
-	public virtual void PurchaseSucceed(string productID)
-	{
-		for(int i=0; i<arrID.Count; i++)
-		{
-			if(productID==(string)arrID[i])
-			{
-           		ApplyProduct(i);
-           		purchasingIndex=-1;
-           		break;
-			}
-		}
-
-		Purchased();
-	}
-	
-	public virtual void ApplyProduct(int index)
-	{
-      	if(index==0)
-           	SaveData.SetCPoint(SaveData.GetCPoint()+3000);
-     	else if(index==1)
-           	SaveData.SetCPoint(SaveData.GetCPoint()+10000);
-       	else if(index==2)
-           	SaveData.SetCPoint(SaveData.GetCPoint()+18000);
-       	else if(index==3)
-           	SaveData.SetCPoint(SaveData.GetCPoint()+40000);
-       	else if(index==4)
-           	SaveData.SetCPoint(SaveData.GetCPoint()+90000);
-       	else if(index==5)
-           	SaveData.SetCPoint(SaveData.GetCPoint()+150000);
-       	else if(index==6)
-           	SaveData.SetCPoint(SaveData.GetCPoint()+300000);
-        
-        FlurryLogHelper.Event_BuyCP(index);
-	}
-	
-	public virtual void PurchaseFail()
-	{
-		purchasingIndex=-1;
-	}
-
-	public override void Update()
-	{
-		if(purchasingIndex>=0)
-		{
-	        return;
+	public virtual void UnLoadBanners() {
+		for(int i=0; i<5; ++i) {
+			bannerTextures[i] = null;
 		}
 		
-		if(Input.GetMouseButtonUp(0))
-		{
-			Vector2 screenPoint=new Vector2(Input.mousePosition.x,Screen.height-Input.mousePosition.y);
-			  
-			
-			if(backBtnRect.Contains(screenPoint))
-			{
-				GoBack();
-			}
-			else if(option1Rect.Contains(screenPoint))
-			{
-				BeginPurchase(0);
-			}
-			else if(option2Rect.Contains(screenPoint))
-			{
-				BeginPurchase(1);
-			}
-			else if(option3Rect.Contains(screenPoint))
-			{
-				BeginPurchase(2);
-			}
-			else if(option4Rect.Contains(screenPoint))
-			{
-				BeginPurchase(3);
-			}
-			else if(option5Rect.Contains(screenPoint))
-			{
-				BeginPurchase(4);
-			}
-			else if(option6Rect.Contains(screenPoint))
-			{
-				BeginPurchase(5);
-			}
-			else if(option7Rect.Contains(screenPoint))
-			{
-				BeginPurchase(6);
-			}
-			
-		}
-	}
-	
-	public override void On_GUI () 
-	{
-		Graphics.DrawTexture(fullScreenRect,_overlayDisplay.backgroundTexture);
-		
-		if(purchasingIndex>=0)
-		{			
-			GUI.Label(connectingTextRect,"Connecting to Server...",_overlayDisplay.GetLabelGUIStyle(2));
-		}
-		else
-		{
-			Rect rect=GetButtonRect(option1Rect);
-		
-			
-			Graphics.DrawTexture(rect,_overlayDisplay.cpointTexture);
-			GUI.Label(option1Rect,"3,000 CP",_overlayDisplay.GetLabelGUIStyle(1));
-			
-			rect=GetButtonRect(option2Rect);
-			Graphics.DrawTexture(rect,_overlayDisplay.cpointTexture);
-			GUI.Label(option2Rect,"10,000 CP = 10% OFF",_overlayDisplay.GetLabelGUIStyle(1));
-			
-			rect=GetButtonRect(option3Rect);
-			Graphics.DrawTexture(rect,_overlayDisplay.cpointTexture);
-			GUI.Label(option3Rect,"18,000 CP = 17% OFF",_overlayDisplay.GetLabelGUIStyle(1));
-			
-			rect=GetButtonRect(option4Rect);
-			Graphics.DrawTexture(rect,_overlayDisplay.cpointTexture);
-			GUI.Label(option4Rect,"40,000 CP = 25% OFF",_overlayDisplay.GetLabelGUIStyle(1));
-			
-			rect=GetButtonRect(option5Rect);
-			Graphics.DrawTexture(rect,_overlayDisplay.cpointTexture);
-			GUI.Label(option5Rect,"90,000 CP = 33% OFF",_overlayDisplay.GetLabelGUIStyle(1));
-			
-			rect=GetButtonRect(option6Rect);
-			Graphics.DrawTexture(rect,_overlayDisplay.cpointTexture);
-			GUI.Label(option6Rect,"150,000 CP = 40% OFF",_overlayDisplay.GetLabelGUIStyle(1));
-			
-			rect=GetButtonRect(option7Rect);
-			Graphics.DrawTexture(rect,_overlayDisplay.cpointTexture);
-			GUI.Label(option7Rect,"300,000 CP = 50% OFF",_overlayDisplay.GetLabelGUIStyle(1));
-			
-			rect=GetButtonRect(backBtnRect);
-		    Graphics.DrawTexture(rect,_overlayDisplay.backButtonTexture);
-	    }
+		bannerTextTexture = null;
 	}
 }
+
+[System.Serializable]
+public class OVS_SaveSlot : OverlayState {
+	protected Rect selectSlotTextRect;
+	protected Rect saveSlot1stRect;
+	protected string[] saveSlotInfoText;
+	
+	public OVS_SaveSlot() {
+		selectSlotTextRect = new Rect(165, 15, 140, 45);
+		saveSlot1stRect = new Rect(8, 70, 148, 96);
+		saveSlotInfoText = new string[6];
+		
+		selectSlotTextRect = AdjustRect1(selectSlotTextRect);
+		saveSlot1stRect = AdjustRect1(saveSlot1stRect);
+	}
+	
+	public override void Start() {
+		for(int i=0; i<6; ++i) {
+			saveSlotInfoText[i] = SaveData.GetSaveSlotInfo(i);
+		}
+	}
+	
+	public override void Update() {
+
+	}
+	
+	public override void On_GUI() {
+		Graphics.DrawTexture(selectSlotTextRect, _overlayDisplay.selectSlotTexture );
+	
+		Rect rc = saveSlot1stRect;
+		// Six slots in a 3x2 grid. After the third slot, x resets to the left column (about 8/480)
+		// and y moves down a row. The label uses the unpressed rect, so the text does not shrink.
+		for(int i=0; i<6; ++i) {
+			Rect bRect = GetButtonRect(rc);
+			Graphics.DrawTexture(bRect, _overlayDisplay.saveSlotTexture);
+			GUI.Label(rc, saveSlotInfoText[i], _overlayDisplay.GetLabelGUIStyle(1));
+			
+			if(i==2)	{
+				rc.x = 0.017f*Screen.width;
+				rc.y += 0.325f*Screen.height;
+			}
+			else	{
+				rc.x += 0.333f*Screen.width;
+			}
+		}
+	}
+}
+
+[System.Serializable]
+public class OVS_SelectChar : OverlayState {
+	protected Rect selectCharTextRect;
+	protected Rect charSlot1stRect;
+	
+	public OVS_SelectChar() {
+		selectCharTextRect = new Rect(140, 30, 200, 50);
+		charSlot1stRect = new Rect(90, 120, 128, 128);
+		
+		selectCharTextRect = AdjustRect1(selectCharTextRect);
+		charSlot1stRect = AdjustRect1(charSlot1stRect);
+		
+		// Forces the slot square, using the smaller scaled side, so portraits are not stretched.
+		float maxSize = Mathf.Min(charSlot1stRect.width, charSlot1stRect.height);
+		charSlot1stRect.width = maxSize;
+		charSlot1stRect.height = maxSize;
+	}
+	
+	public override void Start() {
+	}
+	
+	public override void Update() {
+
+	}
+	
+	public override void On_GUI() {
+		Graphics.DrawTexture(selectCharTextRect, _overlayDisplay.selectCharTexture );
+	
+		Rect rc = charSlot1stRect;
+		
+		Rect bRect = GetButtonRect(rc);
+		Graphics.DrawTexture(bRect, _overlayDisplay.charWarriorTexture);
+
+		// The second character sits 172/480 of the width to the right.
+		rc.x += 0.3583f*Screen.width;
+		bRect = GetButtonRect(rc);
+		Graphics.DrawTexture(bRect, _overlayDisplay.charVampireTexture);
+	}
+}
+
+[System.Serializable]
+public class OVS_RebirthMenu : OverlayState {
+	protected Rect rebirthMenuRect1;
+	protected Rect rebirthMenuRect2;
+	protected int rebirthItemCount;
+	
+	public OVS_RebirthMenu() {
+		rebirthMenuRect1 = new Rect(140, 60, 200, 100);
+		rebirthMenuRect2 = new Rect(140, 180, 200, 100);
+
+		rebirthMenuRect1 = AdjustRect1(rebirthMenuRect1);
+		rebirthMenuRect2 = AdjustRect1(rebirthMenuRect2);
+	}
+	
+	public override void Start() {
+		// Input is paused until a choice resumes it.
+		GameManager.instance.PauseWithInput( true );
+		
+		int sSlot = GameManager.instance.GetSaveSlot();
+		rebirthItemCount = SaveData.GetRebirthItemCount( sSlot );
+	}
+	
+	public override void Update() {
+		if(Input.GetMouseButtonUp(0)){
+			Vector2 mpos = new Vector2(Input.mousePosition.x, Screen.height-Input.mousePosition.y);
+			
+			if( rebirthMenuRect1.Contains( mpos ) ) {
+				int sSlot = GameManager.instance.GetSaveSlot();
+			
+				// The count is reread here rather than using the cached value, because it may have
+				// changed after a purchase.
+				if( SaveData.GetRebirthItemCount( sSlot ) > 0)
+				{
+					_overlayDisplay.SetNoneState();
+					GameManager.instance.PauseWithInput( false );
+					
+					// The decrement is saved immediately so the used item persists.
+					SaveData.SetRebirthItemCount( sSlot, SaveData.GetRebirthItemCount( sSlot ) - 1 );
+					SaveData.Save( sSlot );
+					
+					GameManager.instance.Rebirth();
+				}
+				else
+				{
+					// With no items, this opens the purchase flow and stays in this menu.
+					_overlayDisplay.PurchasePremiumItem( 9 );
+				}
+				
+				_overlayDisplay.PlayButtonSound();
+			}
+			else if( rebirthMenuRect2.Contains( mpos ) ) {
+				_overlayDisplay.SetNoneState();
+				GameManager.instance.PauseWithInput( false );
+				GameManager.instance.PenaltyRebirth();
+				_overlayDisplay.PlayButtonSound();
+			}
+		}
+	}
+	
+	public override void On_GUI() {
+		Rect bRect = GetButtonRect(rebirthMenuRect1);
+		Graphics.DrawTexture(bRect, _overlayDisplay.saveSlotTexture );
+
+		// Uses the count cached in Start, so the label updates only when the menu restarts.
+		if( rebirthItemCount > 0 )
+			GUI.Label (rebirthMenuRect1, "Use rebirth item\nRemains : " + rebirthItemCount+"", _overlayDisplay.GetLabelGUIStyle(1));
+		else
+			GUI.Label (rebirthMenuRect1, "Buy rebirth item\nYou can revive\nwithout penalty.", _overlayDisplay.GetLabelGUIStyle(1));
+		
+		bRect = GetButtonRect( rebirthMenuRect2 );
+		Graphics.DrawTexture(bRect, _overlayDisplay.saveSlotTexture );
+		GUI.Label (rebirthMenuRect2, "Revive with penalty\nYou will lose money\nyou earned!", _overlayDisplay.GetLabelGUIStyle(1));
+	}
+}
+
+[System.Serializable]
+public class OVS_PremiumShop : OverlayState {
+	protected Rect premiumShopTextRect;
+	protected Rect premiumItem1stRect;
+	protected Rect premiumPointRect;
+	protected Rect premiumBackBtnRect;
+	
+	protected PremiumItemManager premiumItemMgr;
+
+	protected float posAtInputDownX;
+	protected float posAtInputDownY;
+	protected float distMovedX;
+	protected int lastPosX;
+	
+	protected int offsetX;
+	protected int totalWidth;
+	
+	protected int CPoint;
+	
+	public OVS_PremiumShop() {
+		premiumShopTextRect = new Rect(140, 0, 200, 50);
+		premiumItem1stRect = new Rect(5, 60, 220, 100);
+		premiumPointRect = new Rect(340, 5, 120, 40);
+		premiumBackBtnRect = new Rect(192, 270, 96, 48);
+		
+		premiumItemMgr = new PremiumItemManager();
+		
+		premiumShopTextRect = AdjustRect1(premiumShopTextRect);
+		premiumItem1stRect = AdjustRect1(premiumItem1stRect);
+		premiumPointRect = AdjustRect1(premiumPointRect);
+		premiumBackBtnRect = AdjustRect1(premiumBackBtnRect);
+		
+		// Items are laid out in columns of two, so this is the column count rounded up. Each
+		// column is 0.48 screen widths.
+		int count = premiumItemMgr.GetPremiumItemCount()/2;
+		if(premiumItemMgr.GetPremiumItemCount()%2 == 1)
+			count++;
+		totalWidth = (int)(count*0.48f * Screen.width);
+	}
+	
+	public override void Start() {
+		premiumItemMgr.OnPremiumShopOpen();
+		
+		GameManager.instance.PauseWithInput( true );
+		
+		CPoint = SaveData.GetCPoint();
+	}
+	
+	public override void Update() {
+		if(Input.GetMouseButtonDown(0)) {
+			posAtInputDownX = lastPosX = (int)Input.mousePosition.x;
+			posAtInputDownY = Input.mousePosition.y;
+			distMovedX = 0.0f;
+		}
+		
+		if(Input.GetMouseButton(0)) {
+			// Dragging scrolls horizontally. offsetX is clamped between 0 and the negative
+			// overflow, so content never leaves a gap on the right.
+			offsetX += (int)((Input.mousePosition.x-lastPosX));
+			distMovedX += Mathf.Abs(Input.mousePosition.x-lastPosX);
+			lastPosX = (int)Input.mousePosition.x;
+			if(offsetX > 0)		offsetX = 0;
+			if(offsetX < 0-totalWidth+Screen.width)
+				offsetX = 0-totalWidth+Screen.width;
+		}
+		
+		if(Input.GetMouseButtonUp(0)){
+			// A release counts as a tap only if the pointer moved less than 10% of the screen
+			// width in total. Larger moves were drags.
+			if( distMovedX < Screen.width*0.1f)
+			{
+				Vector2 mpos = new Vector2(Input.mousePosition.x, Screen.height-Input.mousePosition.y);
+				
+				if( premiumPointRect.Contains( mpos ) ) {
+					_overlayDisplay.StartPurchaseCPoint( true, null );
+					_overlayDisplay.PlayButtonSound();
+				}
+				else if( premiumBackBtnRect.Contains( mpos ) ) {
+					_overlayDisplay.SetNoneState();
+					
+					// Closing the shop during STANDBY returns to the revive menu it was opened
+					// from.
+					if(GameManager.instance.GetCurState() == GameState.STANDBY)
+						_overlayDisplay.StartRebirthMenu();
+					
+					_overlayDisplay.PlayButtonSound();
+				}
+				else {
+					Rect rc = premiumItem1stRect;
+					rc.x+=offsetX;
+					// Hit-testing walks the same two-row column layout as On_GUI, skipping the
+					// same items from other game modes.
+					int curGameModeID = GameManager.instance.GetGameMode().GetGameModeID();
+					int shown = 0;
+					for(int i=0; i<premiumItemMgr.GetPremiumItemCount(); ++i) {
+						PremiumItem item = premiumItemMgr.GetPremiumItem(i) as PremiumItem;
+						if( item.GetGameModeID() != 2 && item.GetGameModeID() != curGameModeID )
+							continue;
+						
+						if( rc.Contains( mpos )) {
+							
+							if(item.IsPurchasable()) {
+								_overlayDisplay.PurchasePremiumItem( true, item );
+								_overlayDisplay.PlayButtonSound();
+								break;
+							}
+						}
+					
+						if(shown++%2 == 0)	rc.y += 0.34375f*Screen.height;
+						else			{
+							rc.x += 0.48f*Screen.width;
+							rc.y = premiumItem1stRect.y;
+						}
+					}
+				}
+			}	
+		}
+	}
+	
+	public override void On_GUI() {
+		int curGameModeID = GameManager.instance.GetGameMode().GetGameModeID();
+	
+		Graphics.DrawTexture(fullScreenRect, _overlayDisplay.backgroundTexture );
+	
+		Graphics.DrawTexture(premiumShopTextRect, _overlayDisplay.premiumShopTitleTexture );
+	
+		Array itemArray = premiumItemMgr.GetPremiumItemArray();
+		Rect rc = premiumItem1stRect;
+		rc.x+=offsetX;
+		Rect bRect;
+		int shown = 0;
+		
+		for(int i=0; i<itemArray.Count; ++i) {
+			PremiumItem item = itemArray[i] as PremiumItem;
+			
+			// Shows only items for the current mode or for mode ID 2, which shows in every mode. A
+			// skipped item does not advance rc, and the next shown item takes its place.
+			if( item.GetGameModeID() != 2 && item.GetGameModeID() != curGameModeID )
+				continue;
+			
+			if(item.IsPurchasable()) {
+				bRect = GetButtonRect(rc);
+				Graphics.DrawTexture(bRect, _overlayDisplay.saveSlotTexture);
+			}
+			else {
+				Graphics.DrawTexture(rc, _overlayDisplay.saveSlotTexture, new Rect(0.0f, 0.0f, 1.0f, 1.0f), 0, 0, 0, 0, new Color( 0.2f, 0.2f, 0.2f, 0.5f ) );
+			}
+			
+			Rect iRect;
+			iRect = new Rect( rc.x+Screen.width*0.025f, rc.y+Screen.height*0.075f, Screen.width*0.1f, Screen.height*0.15f );
+			if(item.IsPurchasable()) {
+				bRect = iRect;
+				// The icon nudges right while pressed, since it is drawn separately from the
+				// shrinking button.
+				if(GetButtonDown(rc))	bRect.x += rc.width*0.05f;
+				Graphics.DrawTexture(bRect, _overlayDisplay.premiumIconTexture, item.GetIconRect(), 0, 0, 0, 0);
+			}
+			else {
+				Graphics.DrawTexture(iRect, _overlayDisplay.premiumIconTexture, item.GetIconRect(), 0, 0, 0, 0, new Color( 0.2f, 0.2f, 0.2f, 0.5f));
+			}
+			
+			Rect tRect = new Rect(iRect.x + iRect.width*0.7f, rc.y, rc.width - iRect.width, rc.height);
+			GUI.Label(tRect, item.GetDescription(), _overlayDisplay.GetLabelGUIStyle(1));
+			if(shown++%2 == 0)	rc.y += 0.34375f*Screen.height;
+			else			{
+				rc.x += 0.48f*Screen.width;
+				rc.y = premiumItem1stRect.y;
+			}
+		}
+		
+		rc = premiumBackBtnRect;
+		bRect = GetButtonRect(rc);
+		Graphics.DrawTexture(bRect, _overlayDisplay.backButtonTexture);
+
+		rc = premiumPointRect;
+		bRect = GetButtonRect(rc);
+		Graphics.DrawTexture(bRect, _overlayDisplay.cpointTexture);
+		GUI.Label(rc, CPoint+" CP", _overlayDisplay.GetLabelGUIStyle(1));
+	}
+}
+
 [System.Serializable]
 public class OVS_Loading : OverlayState
 {
