@@ -20,9 +20,9 @@ public class EnemyChar : Character {
 	protected bool isDead;
 	
 	//-----------------------------------------------------------------
-	public virtual void SetMaxHP(float maxHP1) {
-		maxHP = maxHP1;
-		hp = maxHP1;
+	public virtual void SetMaxHP(float maxHP) {
+		this.maxHP = maxHP;
+		hp = maxHP;
 	}
 	
 	public virtual void Update() {

@@ -9,15 +9,15 @@ public class FireKnife : Arrow {
 	public float damagePerSec;
 
 	//-----------------------------------------------------------------
-	public override void OnDamage(Character char1) {
-		base.OnDamage (char1);
-		char1.AddFireDebuff(fireEffectPrefab, fireEffectDuration, damagePerSec);
+	public override void OnDamage(Character target) {
+		base.OnDamage (target);
+		target.AddFireDebuff(fireEffectPrefab, fireEffectDuration, damagePerSec);
 	}
 	
 	//-----------------------------------------------------------------
-	public override void OnBlocked(Character char1) {
+	public override void OnBlocked(Character target) {
 		// Fire is applied even when the hit is blocked, unlike base damage effects.
-		char1.AddFireDebuff(fireEffectPrefab, fireEffectDuration, damagePerSec);
+		target.AddFireDebuff(fireEffectPrefab, fireEffectDuration, damagePerSec);
 	}
 
 	//-----------------------------------------------------------------

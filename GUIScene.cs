@@ -64,23 +64,23 @@ public class GUIScene {
 		
 	}
 
-	protected _Sprite AddElement(Rect srcRect, Rect destRect, float depth1)
+	protected _Sprite AddElement(Rect srcRect, Rect destRect, float depth)
 	{
-		_Sprite spr = _myUIManager.AddElement(srcRect, destRect, depth1);
+		_Sprite spr = _myUIManager.AddElement(srcRect, destRect, depth);
 		_sprArray.Add(spr);
 		return spr;
 	}
 	
-	protected _Sprite AddButton(Rect srcRect, Rect srcRect_Down, Rect destRect, float depth1)
+	protected _Sprite AddButton(Rect srcRect, Rect srcRect_Down, Rect destRect, float depth)
 	{
-		_Sprite spr = _myUIManager.AddButton1(srcRect, srcRect_Down, destRect, depth1);
+		_Sprite spr = _myUIManager.AddButton(srcRect, srcRect_Down, destRect, depth);
 		_sprArray.Add(spr);
 		return spr;
 	}
 	
-	protected _Sprite AddButton0(Rect srcRect, Rect destRect, float depth1)
+	protected _Sprite AddButton(Rect srcRect, Rect destRect, float depth)
 	{
-		_Sprite spr = _myUIManager.AddButton(srcRect, destRect, depth1);
+		_Sprite spr = _myUIManager.AddButton(srcRect, destRect, depth);
 		_sprArray.Add(spr);
 		return spr;
 	}

@@ -123,8 +123,8 @@ public class GameManager : MonoBehaviour {
 		PlayerChar.instance.SetClass(classID);
 	}
 	
-	public virtual void StartNewGame(int difficulty1, int slot) {
-		difficulty = difficulty1;
+	public virtual void StartNewGame(int difficulty, int slot) {
+		this.difficulty = difficulty;
 		saveSlot = slot;
 		curStage = 1;
 		money = 0;
@@ -143,11 +143,11 @@ public class GameManager : MonoBehaviour {
 		StartNewGame(difficulty, saveSlot);
 	}
 	
-	public virtual void SetLoadedGame(int stage, int money1, int kills, int difficulty1) {
+	public virtual void SetLoadedGame(int stage, int money, int kills, int difficulty) {
 		curStage = stage;
-		money = money1;
+		this.money = money;
 		totalKills = kills;
-		difficulty = difficulty1;
+		this.difficulty = difficulty;
 	}
 	
 	protected virtual void StartGame() {

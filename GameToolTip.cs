@@ -7,13 +7,13 @@ public class GameToolTip : ToolTip
 
     protected string[] textList;
 
-    public GameToolTip(TextBox textBox1)
+    public GameToolTip(TextBox textBox)
     {
         // Holds 25 entries, indices 0 to 24; OnProductTouched reads up to 10 + 14 = 24, so the
         // size must grow if entries are added.
         textList = new string[25];
         InitTexts();
-        Init(textBox1);
+        Init(textBox);
     }
 
     public virtual void InitTexts()
@@ -140,9 +140,9 @@ public class GameToolTip : ToolTip
             AddContent(textList[number], showYesNo);
     }
 
-    public override void StartTextBox(string text1)
+    public override void StartTextBox(string text)
     {
-        base.StartTextBox(text1);
+        base.StartTextBox(text);
         // Opening a box pauses the game and blocks touch input until the last queued content is
         // dismissed.
         GameManager.instance.Pause(true);

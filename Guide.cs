@@ -9,14 +9,14 @@ public class Guide : ToolTip
 	
 	protected string[] textList;
 
-	public Guide(TextBox textBox1)
+	public Guide(TextBox textBox)
 	{
 		// One flag per item type 0 to 6, so each item is explained only the first time it is
 		// picked up.
 		itemGuideExplained = new bool[7];
         textList = new string[16];
 		// Init runs before InitTexts; the text table is filled before any box can open.
-		Init(textBox1);
+		Init(textBox);
         InitTexts();
 
 		for (int i = 0; i < 7; i++)
@@ -119,9 +119,9 @@ public class Guide : ToolTip
 	}
 
 
-	public override void StartTextBox(string text1)
+	public override void StartTextBox(string text)
 	{
-		base.StartTextBox(text1);
+		base.StartTextBox(text);
 		GameManager.instance.Pause(true);
 		GameManager.instance.inputManager.ActivateInput(false);
 		// Unlike the shop tooltip, the guide also blocks the on-screen UI buttons, and

@@ -7,9 +7,9 @@ public class IceAxe : SpinningProjectile {
 	public GameObject iceEffectPrefab;
 	public float iceEffectDuration;
 
-	public override void OnDamage(Character char1) {
-		base.OnDamage (char1);
-		char1.AddIceDebuff(iceEffectPrefab, iceEffectDuration);
+	public override void OnDamage(Character target) {
+		base.OnDamage (target);
+		target.AddIceDebuff(iceEffectPrefab, iceEffectDuration);
 	}
 
 	public override void Main() {

@@ -284,7 +284,7 @@ public class InGameGUI : GUIScene {
 			_gui = gui;
 			_background = gui.AddElement(bgSrc, bgPos, 5.0f);
 			for (int i = 0; i < 9; ++i)
-				_icons[i] = gui.AddButton0(gui.iconSrc, GetCellRect(i), 4.0f);
+				_icons[i] = gui.AddButton(gui.iconSrc, GetCellRect(i), 4.0f);
 		}
 		
 		protected Rect GetCellRect(int weaponType)

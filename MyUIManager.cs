@@ -564,18 +564,18 @@ public class MyUIManager : MonoBehaviour, _UIManager {
 	}
 	
 	// Sprite Util
-	public _Sprite AddButton(Rect srcRect, Rect destRect, float depth1)
+	public _Sprite AddButton(Rect srcRect, Rect destRect, float depth)
 	{
 		_Sprite sprite = _spriteUI.AddButton(new Vector2(destRect.x, destRect.y), destRect.width, destRect.height,
-                                         depth1, (int)srcRect.x, (int)srcRect.y, (int)srcRect.width, (int)srcRect.height, this);
+                                         depth, (int)srcRect.x, (int)srcRect.y, (int)srcRect.width, (int)srcRect.height, this);
 		
 		return sprite;
 	}
 	
-	public _Sprite AddButton1(Rect srcRect, Rect srcRect_Down, Rect destRect, float depth1)
+	public _Sprite AddButton(Rect srcRect, Rect srcRect_Down, Rect destRect, float depth)
 	{
 		_Sprite sprite = _spriteUI.AddButton(new Vector2(destRect.x, destRect.y), destRect.width, destRect.height,
-                                         depth1, (int)srcRect.x, (int)srcRect.y, (int)srcRect.width, (int)srcRect.height, this);
+                                         depth, (int)srcRect.x, (int)srcRect.y, (int)srcRect.width, (int)srcRect.height, this);
 		
 		_SpriteButton spriteButton = _spriteUI.GetSpriteButton(sprite);
 		// The pressed look is given by a second source rect in the same atlas.
@@ -585,10 +585,10 @@ public class MyUIManager : MonoBehaviour, _UIManager {
 		return sprite;
 	}
 	
-	public _Sprite AddButton2(Rect srcRect, Rect srcRect_Down, Rect srcRect_Deactive, Rect destRect, float depth1)
+	public _Sprite AddButton(Rect srcRect, Rect srcRect_Down, Rect srcRect_Deactive, Rect destRect, float depth)
 	{
 		_Sprite sprite = _spriteUI.AddButton(new Vector2(destRect.x, destRect.y), destRect.width, destRect.height,
-                                         depth1, (int)srcRect.x, (int)srcRect.y, (int)srcRect.width, (int)srcRect.height, this);
+                                         depth, (int)srcRect.x, (int)srcRect.y, (int)srcRect.width, (int)srcRect.height, this);
 		
 		_SpriteButton spriteButton = _spriteUI.GetSpriteButton(sprite);
 		spriteButton.mouseOverUV = _spriteUI.PixelCoordToUVCoord((int)srcRect_Down.x, (int)srcRect_Down.y);
@@ -600,9 +600,9 @@ public class MyUIManager : MonoBehaviour, _UIManager {
 		return sprite;
 	}
 	
-	public _Sprite AddElement(Rect srcRect, Rect destRect, float depth1)
+	public _Sprite AddElement(Rect srcRect, Rect destRect, float depth)
 	{
-		_Sprite sprite = _spriteUI.AddElement(new Vector2(destRect.x, destRect.y), destRect.width, destRect.height, depth1, (int)srcRect.x, (int)srcRect.y, (int)srcRect.width, (int)srcRect.height);
+		_Sprite sprite = _spriteUI.AddElement(new Vector2(destRect.x, destRect.y), destRect.width, destRect.height, depth, (int)srcRect.x, (int)srcRect.y, (int)srcRect.width, (int)srcRect.height);
 		
 		return sprite;
 	}

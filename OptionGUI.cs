@@ -33,8 +33,8 @@ public class OptionGUI : GUIScene {
 		Rect src = labelSrc;
 		for (int i = 0; i < 3; ++i) {
 			AddElement(src, labelPos, 9.0f);
-			_onButtons[i] = AddButton0(onSrc, togglePos, 9.0f);
-			_offButtons[i] = AddButton0(offSrc, togglePos, 9.0f);
+			_onButtons[i] = AddButton(onSrc, togglePos, 9.0f);
+			_offButtons[i] = AddButton(offSrc, togglePos, 9.0f);
 			labelPos.y += 60.0f;
 			togglePos.y += 60.0f;
 			src.y += 40.0f;

@@ -250,24 +250,24 @@ public class OverlayDisplay : MonoBehaviour
 		PurchasePremiumItem(false,item);
 	}
 	
-	public virtual void PurchasePremiumItem(bool backToPremiumShop,PremiumItem item1)
+	public virtual void PurchasePremiumItem(bool backToPremiumShop,PremiumItem item)
 	{
-		if(item1.IsPurchasable()==false)
+		if(item.IsPurchasable()==false)
 			return;
 			
 		GameManager.instance.PauseWithInput(true);
 			
 			
-		if(SaveData.GetCPoint()>=item1.GetPrice())
+		if(SaveData.GetCPoint()>=item.GetPrice())
 		{
-			StartPurchaseItem(item1);
+			StartPurchaseItem(item);
 			
 			OVS_PurchaseItem state=(OVS_PurchaseItem)curState;
 			state.SetBackToPremiumShop(backToPremiumShop);
 		}
 		else
 		{
-			StartNotEnoughCPoint(backToPremiumShop,item1);
+			StartNotEnoughCPoint(backToPremiumShop,item);
 		}
 		
 		PlayButtonSound();

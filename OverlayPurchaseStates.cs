@@ -14,10 +14,10 @@ public class OVS_PurchaseItem : OverlayState
 	
 	public OVS_PurchaseItem()
 	{
-		textRect=AdjustRect1(textRect);
-		itemDescRect=AdjustRect1(itemDescRect);
-		yesButtonRect=AdjustRect1(yesButtonRect);
-		noButtonRect=AdjustRect1(noButtonRect);
+		textRect=AdjustRectAndSize(textRect);
+		itemDescRect=AdjustRectAndSize(itemDescRect);
+		yesButtonRect=AdjustRectAndSize(yesButtonRect);
+		noButtonRect=AdjustRectAndSize(noButtonRect);
 	}
 	
 	public virtual void SetBackToPremiumShop(bool b)
@@ -25,9 +25,9 @@ public class OVS_PurchaseItem : OverlayState
 		backToPremiumShop=b;
 	}
 	
-	public virtual void SetSelectedItem(PremiumItem selectedItem1)	
+	public virtual void SetSelectedItem(PremiumItem item)	
 	{
-		selectedItem=selectedItem1;
+		selectedItem=item;
 	}
 	
 	public override void Start () 
@@ -108,9 +108,9 @@ public class OVS_NotEnoughCPoint	 : OverlayState
 	
 	public OVS_NotEnoughCPoint()
 	{
-		textRect=AdjustRect1(textRect);
-		yesButtonRect=AdjustRect1(yesButtonRect);
-		noButtonRect=AdjustRect1(noButtonRect);
+		textRect=AdjustRectAndSize(textRect);
+		yesButtonRect=AdjustRectAndSize(yesButtonRect);
+		noButtonRect=AdjustRectAndSize(noButtonRect);
 	}
 	
 	public virtual void SetBackToPremiumShop(bool b)
@@ -118,9 +118,9 @@ public class OVS_NotEnoughCPoint	 : OverlayState
 		backToPremiumShop=b;
 	}
 	
-	public virtual void SetSelectedItem(PremiumItem	 selectedItem1)	
+	public virtual void SetSelectedItem(PremiumItem	 item)	
 	{
-		selectedItem=selectedItem1;
+		selectedItem=item;
 	}
 	
 	public override void Start () 
@@ -197,17 +197,17 @@ public class OVS_PurchaseCPoint : OverlayState
 	
 	public OVS_PurchaseCPoint()
 	{
-		backBtnRect=AdjustRect1(backBtnRect);
+		backBtnRect=AdjustRectAndSize(backBtnRect);
 		
-		option1Rect=AdjustRect1(option1Rect);
-		option2Rect=AdjustRect1(option2Rect);
-		option3Rect=AdjustRect1(option3Rect);
-		option4Rect=AdjustRect1(option4Rect);
-		option5Rect=AdjustRect1(option5Rect);
-		option6Rect=AdjustRect1(option6Rect);
-		option7Rect=AdjustRect1(option7Rect);
+		option1Rect=AdjustRectAndSize(option1Rect);
+		option2Rect=AdjustRectAndSize(option2Rect);
+		option3Rect=AdjustRectAndSize(option3Rect);
+		option4Rect=AdjustRectAndSize(option4Rect);
+		option5Rect=AdjustRectAndSize(option5Rect);
+		option6Rect=AdjustRectAndSize(option6Rect);
+		option7Rect=AdjustRectAndSize(option7Rect);
 		
-		connectingTextRect=AdjustRect1(connectingTextRect);
+		connectingTextRect=AdjustRectAndSize(connectingTextRect);
 		
 		prices[0]=0.99f;
         prices[1]=2.99f;
@@ -225,9 +225,9 @@ public class OVS_PurchaseCPoint : OverlayState
 		backToPremiumShop=b;
 	}
 	
-	public virtual void SetSelectedItem(PremiumItem selectedItem1)	
+	public virtual void SetSelectedItem(PremiumItem item)	
 	{
-		selectedItem=selectedItem1;
+		selectedItem=item;
 	}
 	
 	public virtual void InitStoreKit()

@@ -48,7 +48,7 @@ public class OverlayState {
 	/// Scales position and size from the 480x320 layout. Aspect is not preserved, so non-3:2
 	/// screens stretch.
 	/// </summary>
-	public virtual Rect AdjustRect1(Rect rc) {
+	public virtual Rect AdjustRectAndSize(Rect rc) {
 		rc.x		= rc.x/480 * Screen.width;
 		rc.y		= rc.y/320 * Screen.height;
 		rc.width		= rc.width/480 * Screen.width;
@@ -100,7 +100,7 @@ public class OVS_MainMenu : OverlayState {
 		titleSrcRect = new Rect(0.0f, 0.67f, 1.0f, 0.33f);
 		bestRecordRect = new Rect(330, 220, 130, 90);
 		
-		titleRect = AdjustRect1(titleRect);
+		titleRect = AdjustRectAndSize(titleRect);
 		bestRecordRect = AdjustRect(bestRecordRect);
 	}
 	
@@ -141,8 +141,8 @@ public class OVS_BannerMode : OverlayState {
 		
 		bannerTextures = new Texture[5];
 		
-		bannerRect = AdjustRect1(bannerRect);
-		bannerTextRect = AdjustRect1(bannerTextRect);
+		bannerRect = AdjustRectAndSize(bannerRect);
+		bannerTextRect = AdjustRectAndSize(bannerTextRect);
 	}
 	
 	public override void Start() {
@@ -207,8 +207,8 @@ public class OVS_SaveSlot : OverlayState {
 		saveSlot1stRect = new Rect(8, 70, 148, 96);
 		saveSlotInfoText = new string[6];
 		
-		selectSlotTextRect = AdjustRect1(selectSlotTextRect);
-		saveSlot1stRect = AdjustRect1(saveSlot1stRect);
+		selectSlotTextRect = AdjustRectAndSize(selectSlotTextRect);
+		saveSlot1stRect = AdjustRectAndSize(saveSlot1stRect);
 	}
 	
 	public override void Start() {
@@ -252,8 +252,8 @@ public class OVS_SelectChar : OverlayState {
 		selectCharTextRect = new Rect(140, 30, 200, 50);
 		charSlot1stRect = new Rect(90, 120, 128, 128);
 		
-		selectCharTextRect = AdjustRect1(selectCharTextRect);
-		charSlot1stRect = AdjustRect1(charSlot1stRect);
+		selectCharTextRect = AdjustRectAndSize(selectCharTextRect);
+		charSlot1stRect = AdjustRectAndSize(charSlot1stRect);
 		
 		// Forces the slot square, using the smaller scaled side, so portraits are not stretched.
 		float maxSize = Mathf.Min(charSlot1stRect.width, charSlot1stRect.height);
@@ -293,8 +293,8 @@ public class OVS_RebirthMenu : OverlayState {
 		rebirthMenuRect1 = new Rect(140, 60, 200, 100);
 		rebirthMenuRect2 = new Rect(140, 180, 200, 100);
 
-		rebirthMenuRect1 = AdjustRect1(rebirthMenuRect1);
-		rebirthMenuRect2 = AdjustRect1(rebirthMenuRect2);
+		rebirthMenuRect1 = AdjustRectAndSize(rebirthMenuRect1);
+		rebirthMenuRect2 = AdjustRectAndSize(rebirthMenuRect2);
 	}
 	
 	public override void Start() {
@@ -385,10 +385,10 @@ public class OVS_PremiumShop : OverlayState {
 		
 		premiumItemMgr = new PremiumItemManager();
 		
-		premiumShopTextRect = AdjustRect1(premiumShopTextRect);
-		premiumItem1stRect = AdjustRect1(premiumItem1stRect);
-		premiumPointRect = AdjustRect1(premiumPointRect);
-		premiumBackBtnRect = AdjustRect1(premiumBackBtnRect);
+		premiumShopTextRect = AdjustRectAndSize(premiumShopTextRect);
+		premiumItem1stRect = AdjustRectAndSize(premiumItem1stRect);
+		premiumPointRect = AdjustRectAndSize(premiumPointRect);
+		premiumBackBtnRect = AdjustRectAndSize(premiumBackBtnRect);
 		
 		// Items are laid out in columns of two, so this is the column count rounded up. Each
 		// column is 0.48 screen widths.
@@ -547,7 +547,7 @@ public class OVS_Loading : OverlayState
 	
 	public OVS_Loading()
 	{
-		textRect=AdjustRect1(textRect);
+		textRect=AdjustRectAndSize(textRect);
 	}
 	
 	
@@ -566,7 +566,7 @@ public class OVS_Difficulty	 : OverlayState
 	
 	public OVS_Difficulty()
 	{
-		textRect=AdjustRect1(textRect);
+		textRect=AdjustRectAndSize(textRect);
 	}
 	
 	public override void On_GUI () 
@@ -582,7 +582,7 @@ public class OVS_Credit	: OverlayState
 	
 	public OVS_Credit()
 	{
-		drawRect=AdjustRect1(drawRect);
+		drawRect=AdjustRectAndSize(drawRect);
 	}
 	
 	public override void On_GUI () 

@@ -36,8 +36,8 @@ public class PlayerChar : Character {
 		return gameObject;
 	}
 	
-	public virtual void SetClass(int classID1) {
-		classID = classID1;
+	public virtual void SetClass(int classID) {
+		this.classID = classID;
 	}
 	
 	//-----------------------------------------------------------------

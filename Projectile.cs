@@ -99,21 +99,21 @@ public class Projectile : MonoBehaviour {
 	}
 
 	//-----------------------------------------------------------------
-	public virtual void OnDamage(Character char1) {
+	public virtual void OnDamage(Character target) {
 		if (damageEffectPrefab) {
-			Vector3 charPos = char1.GetTransform().position;
+			Vector3 charPos = target.GetTransform().position;
 			Instantiate(damageEffectPrefab, charPos + damageEffectOffsetPos, damageEffectPrefab.transform.localRotation);
 		}
 		// A critical hit shows its effect at the target's x and shakes the camera.
 		if (owner.IsLastAttackCritical()) {
-			float targetX = char1.GetTransform().position.x;
+			float targetX = target.GetTransform().position.x;
 			GameManager.instance.inputManager.ShowCriticalEffect(targetX);
 			GameCamera.instance.StartShake(camShakeDistOnCritical, 0.7f);
 		}
 	}
 		
 	//-----------------------------------------------------------------
-	public virtual void OnBlocked(Character char1) {
+	public virtual void OnBlocked(Character target) {
 	}
 
 	//-----------------------------------------------------------------

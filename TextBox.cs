@@ -27,17 +27,17 @@ public class TextBox : MonoBehaviour {
 	protected float timeOnShow;
 	
 	//-----------------------------------------------------------------
-	protected virtual Rect AdjustRect(Rect rc) {
+	protected virtual Rect AdjustRectAndSize(Rect rc) {
 		return new Rect(rc.x/480 * Screen.width, rc.y/320 * Screen.height, rc.width/480 * Screen.width, rc.height/320 * Screen.height);
 	}
 	
-	public virtual void SetText(string text1) {
-		text = text1;
+	public virtual void SetText(string text) {
+		this.text = text;
 		image = null;
 	}
 	
-	public virtual void SetImage(Texture image1) {
-		image = image1;
+	public virtual void SetImage(Texture image) {
+		this.image = image;
 		text = string.Empty;
 	}
 	
@@ -76,8 +76,8 @@ public class TextBox : MonoBehaviour {
 			return;
 		Vector2 mpos = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
 		if (showYesNo) {
-			if (AdjustRect(yesButtonRect).Contains(mpos)) OnYesNo(true);
-			else if (AdjustRect(noButtonRect).Contains(mpos)) OnYesNo(false);
+			if (AdjustRectAndSize(yesButtonRect).Contains(mpos)) OnYesNo(true);
+			else if (AdjustRectAndSize(noButtonRect).Contains(mpos)) OnYesNo(false);
 		}
 		else if (toolTip != null) {
 			toolTip.OnTextBoxTouched();
@@ -94,15 +94,15 @@ public class TextBox : MonoBehaviour {
 	public virtual void OnGUI() {
 		if (!show)
 			return;
-		Rect rc = AdjustRect(boxRect);
+		Rect rc = AdjustRectAndSize(boxRect);
 		GUI.DrawTexture(rc, boxTexture);
 		if (image) GUI.DrawTexture(rc, image);
 		else GUI.Label(rc, text, guiSkin.GetStyle("textarea"));
 		if (showArrow)
-			GUI.DrawTexture(AdjustRect(new Rect(arrowPos.x - 16, arrowPos.y - 32, 32, 32)), arrowTexture);
+			GUI.DrawTexture(AdjustRectAndSize(new Rect(arrowPos.x - 16, arrowPos.y - 32, 32, 32)), arrowTexture);
 		if (showYesNo) {
-			GUI.DrawTexture(AdjustRect(yesButtonRect), yesButtonTexture);
-			GUI.DrawTexture(AdjustRect(noButtonRect), noButtonTexture);
+			GUI.DrawTexture(AdjustRectAndSize(yesButtonRect), yesButtonTexture);
+			GUI.DrawTexture(AdjustRectAndSize(noButtonRect), noButtonTexture);
 		}
 	}
 }

@@ -10,16 +10,16 @@ public class ToolTip {
 	protected Array contentsArray = new Array();
 	
 	//-----------------------------------------------------------------
-	public virtual void Init(TextBox textBox1) {
-		textBox = textBox1;
+	public virtual void Init(TextBox textBox) {
+		this.textBox = textBox;
 	}
 	
 	//-----------------------------------------------------------------
 	public virtual void StartTextBox(int number) {
 	}
 	
-	public virtual void StartTextBox(string text1) {
-		textBox.SetText(text1);
+	public virtual void StartTextBox(string text) {
+		textBox.SetText(text);
 		OpenTextBox();
 	}
 	
@@ -45,16 +45,16 @@ public class ToolTip {
 	public virtual void AddContent(int number, bool showYesNo) {
 	}
 	
-	public virtual void AddContent(string text1) {
-		AddContent(text1, null, false, Vector2.zero, false);
+	public virtual void AddContent(string text) {
+		AddContent(text, null, false, Vector2.zero, false);
 	}
 	
-	public virtual void AddContent(string text1, Vector2 arrowPos) {
-		AddContent(text1, null, true, arrowPos, false);
+	public virtual void AddContent(string text, Vector2 arrowPos) {
+		AddContent(text, null, true, arrowPos, false);
 	}
 	
-	public virtual void AddContent(string text1, bool showYesNo) {
-		AddContent(text1, null, false, Vector2.zero, showYesNo);
+	public virtual void AddContent(string text, bool showYesNo) {
+		AddContent(text, null, false, Vector2.zero, showYesNo);
 	}
 	
 	public virtual void AddImageContent(string filename) {
@@ -69,9 +69,9 @@ public class ToolTip {
 		AddContent(null, filename, false, Vector2.zero, showYesNo);
 	}
 	
-	protected virtual void AddContent(string text1, string filename, bool showArrow, Vector2 arrowPos, bool showYesNo) {
+	protected virtual void AddContent(string text, string filename, bool showArrow, Vector2 arrowPos, bool showYesNo) {
 		ToolTipContent content = new ToolTipContent();
-		content.text = text1;
+		content.text = text;
 		content.imageName = filename;
 		content.showArrow = showArrow;
 		content.arrowPos = arrowPos;
