@@ -29,8 +29,8 @@ public class EZGUIEventHandler: MonoBehaviour
 	public void RankingPanel_OnChallengeButtonTab()
 	{	
 		RankingData._instance.End();
-		// Mode 1 always starts a new game in StartGame, whatever the save slot holds.
-		_myUIManager.GameModeID = 1;
+		// Blitz mode always starts a new game in StartGame, whatever the save slot holds.
+		_myUIManager.GameModeID = GameMode.BLITZ;
 		_myUIManager.ChangeToSaveSlotGUI();
 	}
 	

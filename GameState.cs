@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// States of GameManager; InputManager treats 7 as the main menu, where the exit question quits.
+/// States of GameManager; in MAIN_MENU, InputManager's exit question quits.
 /// </summary>
 public class GameState {
 	public const int NONE = 0;

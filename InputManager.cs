@@ -129,7 +129,7 @@ public class InputManager : MonoBehaviour
 
 	public virtual void ShowExitMenu()
 	{
-		if (GameManager.instance.GetCurState() == 7)
+		if (GameManager.instance.GetCurState() == GameState.MAIN_MENU)
 			textBox.SetText("\n\n     Do you want to exit?\n\n\n");
 		else
 			textBox.SetText("\n     Do you want to exit to main menu?\n");
@@ -241,9 +241,9 @@ public class InputManager : MonoBehaviour
 		textBox.Show(false);
         gameObj.SendMessage("Activate", true);
 
-		// State 7 exits the application instead of returning to the menu, so there is no need to
-		// resume.
-		if (GameManager.instance.GetCurState() != 7)
+		// In the main menu a yes quits the application instead of returning to the menu, so there is
+		// no need to resume.
+		if (GameManager.instance.GetCurState() != GameState.MAIN_MENU)
 		{
 			if (!IsShowInventory())
 				GameManager.instance.Pause(false);
@@ -253,7 +253,7 @@ public class InputManager : MonoBehaviour
 		if (bYesNo)
 		{
 			showInventory = false;
-			if (GameManager.instance.GetCurState() == 7)
+			if (GameManager.instance.GetCurState() == GameState.MAIN_MENU)
 				Application.Quit();
 			else
 			{

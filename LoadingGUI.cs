@@ -14,7 +14,7 @@ public class LoadingGUI : GUIScene {
 	
 	public override void Show(bool bShow)
 	{
-		if( bShow && _newGame==false && _myUIManager.GameModeID==0)
+		if( bShow && _newGame==false && _myUIManager.GameModeID==GameMode.NORMAL)
 		{
 			if(ShowReviewPopup())
 				_count = -1;

@@ -75,7 +75,7 @@ public class MainMenuGUI : GUIScene {
 		
 		if (sprite == _newGameButton || sprite == _continueButton) {
 			_myUIManager.IsNewGame = (sprite == _newGameButton);
-			_myUIManager.GameModeID = 0;
+			_myUIManager.GameModeID = GameMode.NORMAL;
 			_myUIManager.ChangeToSaveSlotGUI();
 		}
 		else if (sprite == _optionButton)

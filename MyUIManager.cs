@@ -214,7 +214,7 @@ public class MyUIManager : MonoBehaviour, _UIManager {
 		// begins.
 		_gameObj.SendMessage("MsgSetSaveSlot", _selectedSaveSlot);
 		_gameObj.SendMessage("MsgSetGameMode", _gameModeID);
-		if (bNewGame || _gameModeID == 1)
+		if (bNewGame || _gameModeID == GameMode.BLITZ)
 			_gameObj.SendMessage ("MsgStartNewGame", difficulty);
 		else
 			_gameObj.SendMessage ("MsgContinueGame");

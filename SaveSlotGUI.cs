@@ -59,7 +59,7 @@ public class SaveSlotGUI : GUIScene {
 		if (slot < 0)
 			return;
 		
-		bool newGame = _myUIManager.IsNewGame || _myUIManager.GameModeID == 1;
+		bool newGame = _myUIManager.IsNewGame || _myUIManager.GameModeID == GameMode.BLITZ;
 		// Continuing from an empty slot does nothing.
 		if (!newGame && !SaveData.HasSave(slot))
 			return;
