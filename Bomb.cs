@@ -39,27 +39,18 @@ public class Bomb : Projectile {
 		if (other_obj == Ground.instance.gameObject) {
 			float velY = rigidBodyObj.velocity.y;
 			if (velY < -0.1f) {
-				float newY;
-				Vector3 pos;
-				float newVelY;
-				Vector3 vel;
-				float newVelX;
-				
 				// 땅에 멈추는 효과
-				newY = 0.25f;
-				pos = transformObj.position;
-				pos.y = newY;
+				Vector3 pos = transformObj.position;
+				pos.y = 0.25f;
 				transformObj.position = pos;
 				
-				newVelY = -rigidBodyObj.velocity.y * 0.3f;
-				vel = rigidBodyObj.velocity;
-				vel.y = newVelY;
+				Vector3 vel = rigidBodyObj.velocity;
+				vel.y = -rigidBodyObj.velocity.y * 0.3f;
 				rigidBodyObj.velocity = vel;
 				
 				
-				newVelX = rigidBodyObj.velocity.x * 0.8f;
 				vel = rigidBodyObj.velocity;
-				vel.x = newVelX;
+				vel.x = rigidBodyObj.velocity.x * 0.8f;
 				rigidBodyObj.velocity = vel;
 			}
 		}

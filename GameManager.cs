@@ -219,8 +219,8 @@ public class GameManager : MonoBehaviour {
 	
 	protected virtual void RefreshBlitzBoard() {
 		int remain = Mathf.Max(0, Mathf.CeilToInt(blitzEndTime - Time.time));
-		((TextMesh)myUIManager._blitzTimeObj.GetComponent(typeof(TextMesh))).text = string.Empty + remain;
-		((TextMesh)myUIManager._blitzGemboardObj.GetComponent(typeof(TextMesh))).text = string.Empty + blitzScore;
+		((TextMesh)myUIManager._blitzTimeObj.GetComponent(typeof(TextMesh))).text = remain.ToString();
+		((TextMesh)myUIManager._blitzGemboardObj.GetComponent(typeof(TextMesh))).text = blitzScore.ToString();
 	}
 	
 	//-----------------------------------------------------------------
@@ -272,7 +272,7 @@ public class GameManager : MonoBehaviour {
 	//-----------------------------------------------------------------
 	public virtual void AddMoney(int amount) {
 		money += amount;
-		if (moneyText) moneyText.text = string.Empty + money;
+		if (moneyText) moneyText.text = money.ToString();
 	}
 	
 	public virtual bool UseMoney(int price) {

@@ -453,7 +453,7 @@ public class OVS_PremiumShop : OverlayState {
 					int curGameModeID = GameManager.instance.GetGameMode().GetGameModeID();
 					int shown = 0;
 					for(int i=0; i<premiumItemMgr.GetPremiumItemCount(); ++i) {
-						PremiumItem item = premiumItemMgr.GetPremiumItem(i) as PremiumItem;
+						PremiumItem item = premiumItemMgr.GetPremiumItem(i);
 						if( item.GetGameModeID() != 2 && item.GetGameModeID() != curGameModeID )
 							continue;
 						

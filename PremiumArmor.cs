@@ -18,7 +18,7 @@ public class PremiumArmor : PremiumItem {
 	
 	//-----------------------------------------------------------------
 	public override bool IsPurchasable() {
-		return !(_armorLevel==-1);
+		return _armorLevel!=-1;
 	}
 	
 	//-----------------------------------------------------------------
@@ -81,7 +81,7 @@ public class PremiumArmor : PremiumItem {
 				if (Purchased()) {
 					return _description + "[Purchased]";
 				} else {
-					return string.Empty + _armorLevel + _description;
+					return _armorLevel + _description;
 				}
 			}
 		} else {

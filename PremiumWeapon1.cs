@@ -20,7 +20,7 @@ public class PremiumWeapon1 : PremiumItem {
 
 	//-----------------------------------------------------------------
 	public override bool IsPurchasable() {
-		return !(_weaponType==-1);
+		return _weaponType!=-1;
 	}
 	
 	//-----------------------------------------------------------------
@@ -101,7 +101,7 @@ public class PremiumWeapon1 : PremiumItem {
 				if (Purchased()) {
 					return _description + "[Purchased]";
 				} else {
-					return string.Empty + _weaponLevel + _description;
+					return _weaponLevel + _description;
 				}
 			}
 		} else {

@@ -120,7 +120,7 @@ public class ProductIcon : MonoBehaviour {
 			GameObject priceObj = transformObj.Find(priceNodeName).gameObject;
 			priceObj.active = true;
 			TextMesh priceText = (TextMesh)priceObj.GetComponent(typeof(TextMesh));
-			priceText.text = string.Empty + item.GetPrice() + " CP";
+			priceText.text = item.GetPrice() + " CP";
 		} else {
 			SetEmpty();
 		}
@@ -172,14 +172,14 @@ public class ProductIcon : MonoBehaviour {
 		GameObject priceObj = transformObj.Find(priceNodeName).gameObject;
 		priceObj.active = true;
 		TextMesh priceText = (TextMesh)priceObj.GetComponent(typeof(TextMesh));
-		priceText.text = string.Empty + price;
+		priceText.text = price.ToString();
 	}
 
 	//-----------------------------------------------------------------
 	public virtual void SetLevel(int lvl) {
-		GameObject priceObj = transformObj.Find(levelNodeName).gameObject;
-		priceObj.active = true;
-		TextMesh textMesh = (TextMesh)priceObj.GetComponent(typeof(TextMesh));
+		GameObject levelObj = transformObj.Find(levelNodeName).gameObject;
+		levelObj.active = true;
+		TextMesh textMesh = (TextMesh)levelObj.GetComponent(typeof(TextMesh));
 		textMesh.text = "Lv." + lvl;
 	}
 
