@@ -103,10 +103,10 @@ public class RankingSocket : GameSocket
             RankingProtocol.Command protocol = (RankingProtocol.Command)command;
             switch (protocol)
             {
-                case RankingProtocol.Command.FRS_SC_UPDATE_FRIEND_INFO: Recv_FRS_CS_UPDATE_FRIEND_INFO(bodyData.ToArray()); break;
-                case RankingProtocol.Command.FRS_SC_RANK_FACEBOOK: Recv_FRS_CS_RANK_FACEBOOK(bodyData.ToArray()); break;
+                case RankingProtocol.Command.FRS_SC_UPDATE_FRIEND_INFO: Recv_FRS_SC_UPDATE_FRIEND_INFO(bodyData.ToArray()); break;
+                case RankingProtocol.Command.FRS_SC_RANK_FACEBOOK: Recv_FRS_SC_RANK_FACEBOOK(bodyData.ToArray()); break;
                 case RankingProtocol.Command.FRS_SC_FRIEND_LIST: Recv_FRS_SC_FRIEND_LIST(bodyData.ToArray()); break;
-                case RankingProtocol.Command.FRS_SC_CONNECT: Recv_FRS_CS_CONNECT(bodyData.ToArray()); break;
+                case RankingProtocol.Command.FRS_SC_CONNECT: Recv_FRS_SC_CONNECT(bodyData.ToArray()); break;
                 // An unknown command is logged and skipped by its declared length, so the packets
                 // after it still line up.
                 default: Debug.LogError("Invalid ProtocolCommand"); break;
@@ -295,23 +295,23 @@ public class RankingSocket : GameSocket
     /// [FriendRanking Server] FRS_SC_CONNECT 
     /// </summary>
     /// <param name="data"></param>
-    public void Recv_FRS_CS_CONNECT(byte[] data)
+    public void Recv_FRS_SC_CONNECT(byte[] data)
     {
         MemoryStream stream = new MemoryStream(data);
         BinaryReader br = new BinaryReader(stream);
 
         // The ack value is logged only. The mode becomes connected whatever the server answered.
         sbyte ack = br.ReadSByte();
-        Debug.Log(string.Format("Recv_FRS_CS_CONNECT ack={0}",ack.ToString()));
+        Debug.Log(string.Format("Recv_FRS_SC_CONNECT ack={0}",ack.ToString()));
 
         // 접속 완료
         _mode = Mode.CONNECTED;
     }
 
     /// <summary>
-    /// [FriendRanking Server] FRS_CS_UPDATE_FRIEND_INFO
+    /// [FriendRanking Server] FRS_SC_UPDATE_FRIEND_INFO
     /// </summary>
-    public void Recv_FRS_CS_UPDATE_FRIEND_INFO(byte[] data)
+    public void Recv_FRS_SC_UPDATE_FRIEND_INFO(byte[] data)
     {
         // 응답 처리
         // The reply to the update's last packet acknowledges it.
@@ -320,9 +320,9 @@ public class RankingSocket : GameSocket
     }
 
     /// <summary>
-    /// [FriendRanking Server] FRS_CS_RANK_FACEBOOK
+    /// [FriendRanking Server] FRS_SC_RANK_FACEBOOK
     /// </summary>
-    public void Recv_FRS_CS_RANK_FACEBOOK(byte[] data)
+    public void Recv_FRS_SC_RANK_FACEBOOK(byte[] data)
     {
         MemoryStream stream = new MemoryStream(data);
         BinaryReader br = new BinaryReader(stream);
@@ -333,7 +333,7 @@ public class RankingSocket : GameSocket
         int myScore = RankingProtocol.ReadInt(br);
         short userCount = RankingProtocol.ReadShort(br);
 
-        Debug.Log(string.Format("Recv_FRS_CS_RANK_FACEBOOK ack={0}, myRank={1}, myScore={2}, userCount={3}",
+        Debug.Log(string.Format("Recv_FRS_SC_RANK_FACEBOOK ack={0}, myRank={1}, myScore={2}, userCount={3}",
             ack.ToString(), myRank.ToString(), myScore.ToString(), userCount.ToString()));
 
         List<RankingData.FacebookScoreInfo> rankingDatas = new List<RankingData.FacebookScoreInfo>();
