@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 using UnityScript.Lang;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 /// <summary>
 /// One shop slot: shows an icon, price and level for a product type and buys it on request.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 /// <summary>
 /// Consumable that can always be bought; each purchase adds bundleCount potions to the current save

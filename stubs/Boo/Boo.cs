@@ -1,12 +1,6 @@
-// Stand-in for the Unity engine (Boo.Lang): the attribute and runtime namespace that converted UnityScript refers to.
+// Stand-in for the Unity engine (Boo.Lang): the DuckTyped attribute that OverlayDisplay.GetCurState carries.
 namespace Boo.Lang {
 
 public class DuckTypedAttribute : System.Attribute { }
-
-}
-
-namespace Boo.Lang.Runtime {
-
-public static class RuntimeServices { }
 
 }
