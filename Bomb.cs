@@ -83,8 +83,4 @@ public class Bomb : Projectile {
 		Destroy(gameObject);
 	}
 
-	//-----------------------------------------------------------------
-	public override void Main() {
-	}
-
 }

@@ -20,8 +20,4 @@ public class FireKnife : Arrow {
 		target.AddFireDebuff(fireEffectPrefab, fireEffectDuration, damagePerSec);
 	}
 
-	//-----------------------------------------------------------------
-	public override void Main() {
-	}
-
 }

@@ -11,7 +11,4 @@ public class IceAxe : SpinningProjectile {
 		base.OnDamage (target);
 		target.AddIceDebuff(iceEffectPrefab, iceEffectDuration);
 	}
-
-	public override void Main() {
-	}
 }

@@ -99,8 +99,4 @@ public class PremiumItem {
 	public virtual void OnPremiumShopOpen() {
 	}
 
-	//-----------------------------------------------------------------
-	public virtual void Main() {
-	}
-
 }

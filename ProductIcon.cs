@@ -258,8 +258,4 @@ public class ProductIcon : MonoBehaviour {
 			}
 		}
 	}
-
-	//-----------------------------------------------------------------
-	public virtual void Main() {
-	}
 }

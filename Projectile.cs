@@ -115,8 +115,4 @@ public class Projectile : MonoBehaviour {
 	//-----------------------------------------------------------------
 	public virtual void OnBlocked(Character target) {
 	}
-
-	//-----------------------------------------------------------------
-	public virtual void Main() {
-	}
 }

@@ -40,7 +40,4 @@ public class SpinningProjectile : Projectile {
 			other_obj.SendMessage("OnArrowHit", this, SendMessageOptions.DontRequireReceiver);
 		}
 	}
-
-	public override void Main() {
-	}
 }
